@@ -1,0 +1,12 @@
+namespace LorsaRo.Enums.Guichet
+{
+    public enum GuichetState
+    {
+        /// <summary>
+        /// The implicit values start at 0, so Closed is the default.
+        /// </summary>
+        Closed,
+        Busy,
+        Available
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+
+namespace LorsaRo.Models.QueryResults
+{
+    /// <summary>
+    /// Called ticket shown on public screens with its counter.
+    /// </summary>
+    public class SelectPublicStateGuichetResult
+    {
+        /// <summary>
+        /// int here, while SelectQueueCalledResult holds it as long.
+        /// </summary>
+        public int IDInscription { get; set; }
+        public DateTime? Date_RDV { get; set; }
+        public DateTime? Date_Reception_Agent { get; set; }
+        public int IDFSite { get; set; }
+        public DateTime? Date_Fin { get; set; }
+        public string? Libelle_Guichet { get; set; }
+        public string? NumTicket { get; set; }
+        public string? Code_Guichet { get; set; }
+        public int IDGuichet { get; set; }
+        public int IDTache { get; set; }
+        public DateTime? Date_Modification { get; set; }
+        public string? FullName { get; set; }
+        public int Statut_Inscription { get; set; }
+    }
+}
