@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
-using DeviceId;
 using System.Globalization;
 using System.Threading;
 using System.Runtime.Caching;

@@ -331,7 +331,7 @@ namespace LorveRia.Controller
                 {
                     // Runs on a thread-pool thread, so SMTP latency never blocks the caller.
                     // Failures are only written to the log.
-                    SmtpManager.SendMessageTask(mail, cancelifsmartterror: true, logdebug: false);
+                    SmtpManager.SendMessageTask(mail, forceDefaultErrorSender: true);
                 }
                 catch (Exception ex)
                 {
@@ -704,7 +704,7 @@ namespace LorveRia.Controller
 
                 // The send happens synchronously on the caller's thread, so the result and
                 // errorMessage reflect this one attempt. DiagMailEnabled is not checked.
-                SmtpManager.SendMessageTask(mail, cancelifsmartterror: true, logdebug: true);
+                SmtpManager.SendMessageTask(mail, forceDefaultErrorSender: true);
                 
                 return true;
             }

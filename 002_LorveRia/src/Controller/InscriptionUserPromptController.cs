@@ -77,14 +77,14 @@ namespace LorveRia.Controller
 
                     if (dict.TryGetValue("AK_Tel", out var telObj))
                     {
-                        string cleanNumber = LorveRia.Extensions.ExtensionString.CleanedPhoneNumber(System.Convert.ToString(telObj),"FR",out string  countrycodetel, out bool isValid);
+                        string cleanNumber = ExtensionString.CleanedPhoneNumber(System.Convert.ToString(telObj),"FR",out string  countrycodetel, out bool isValid);
                         countrycode = string.IsNullOrWhiteSpace(countrycodetel)? null : countrycodetel;
                         tel = cleanNumber;                        
                     }
 
                     if (dict.TryGetValue("AK_Mob", out var mobObj))
                     {
-                        string cleanNumber = LorveRia.Extensions.ExtensionString.CleanedPhoneNumber(System.Convert.ToString(mobObj), "FR", out string  countrycodemob, out bool isValid);
+                        string cleanNumber = ExtensionString.CleanedPhoneNumber(System.Convert.ToString(mobObj), "FR", out string  countrycodemob, out bool isValid);
                         // When both numbers are present, the mobile's country code overwrites the
                         // landline's, even when the mobile's code is empty.
                         countrycode = string.IsNullOrWhiteSpace(countrycodemob) ? null : countrycodemob;

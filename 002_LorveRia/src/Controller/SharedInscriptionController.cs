@@ -1,15 +1,8 @@
 using HtmlAgilityPack;
-using LorveRia.Invoice;
-using LorveRia.Ressources;
 using LorveRia.Web;
-using LorsaRo.BO.Config;
 using LorsaRo.DTO;
-using LorsaRo.DTO.BackOffice;
-using LorsaRo.Entities.Com.Calbeza.Properties;
-using LorsaRo.Entities.Com.Sharedressources;
-using LorsaRo.Extension;
+using LorsaRo.Enums.Inscription;
 using LorsaRo.Extensions;
-using PhoneNumbers;
 using System;
 using System.Collections.Specialized;
 using System.Data;
@@ -158,19 +151,19 @@ namespace LorveRia.Controller
             // Delay is in milliseconds: 5000 on success, 6000 for the two error codes, 8000 when
             // the time is outside the window.
             delay = 5000;
-            string PrintTitle = retour != (int)Utils.EnumWS.CodeRetourWS_Confirm.Succeed ?
+            string PrintTitle = retour != (int)CodeRetourConfirmRDV.OK ?
              string.Format(UsefullCommon.GetResourcesInscription("TitleError", culture), typedCode) : string.Format(UsefullCommon.GetResourcesInscription("TitleOK", culture), typedCode);
 
-            if (retour == (int)Utils.EnumWS.CodeRetourWS_Confirm.Succeed)
+            if (retour == (int)CodeRetourConfirmRDV.OK)
             {
                 res = string.Format(UsefullCommon.GetResourcesInscription("ConfirmationRDVOK", culture), PrintTitle);
             }
-            else if (retour == (int)Utils.EnumWS.CodeRetourWS_Confirm.ManyResultFound)
+            else if (retour == (int)CodeRetourConfirmRDV.TooManyResult)
             {
                 delay = 6000;
                 res = string.Format(UsefullCommon.GetResourcesInscription("ErrorOccuredManyResults", culture), PrintTitle);
             }
-            else if (retour == (int)Utils.EnumWS.CodeRetourWS_Confirm.Error)
+            else if (retour == (int)CodeRetourConfirmRDV.Error)
             {
                 delay = 6000;
                 res = string.Format(UsefullCommon.GetResourcesInscription("ErrorOccured", culture), PrintTitle);
@@ -204,9 +197,9 @@ namespace LorveRia.Controller
 		public static bool IsRDVConfirmationTimeReached(int statut_Inscription, int type_Inscription, bool confirmReq, DateTime dateRdv, DateTime siteLocalTime, double minConfirmHourNB, double maxConfirmHourNB)
         {
             // The non-short-circuit & evaluates both sides; both must be true.
-            if ((statut_Inscription == (int)Utils.EnumWS.StatutWebInscription.InProgress) & confirmReq)
+            if ((statut_Inscription == (int)Statut_Inscription.EnCours) & confirmReq)
             {
-                if (type_Inscription == (int)Utils.EnumWS.TypeInscription.RDV)
+                if (type_Inscription == (int)Type_Inscription.RDV)
                 {
                     // Both bounds are inclusive and are hour offsets from dateRdv. For example,
                     // min -2 and max 0.5 accept 08:00 to 10:30 for a 10:00 appointment. A window

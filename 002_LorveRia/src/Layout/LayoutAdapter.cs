@@ -5,24 +5,6 @@ using System.Globalization;
 namespace LorveRia.Layout
 {
     /// <summary>
-    /// Fonction d'étirement appliquée au design d'origine (§3.3).
-    /// <para><see cref="StretchToFill"/> (défaut) : étire séparément la
-    /// largeur et la hauteur — les coefficients X et Y peuvent diverger
-    /// (changement de ratio).</para>
-    /// <para><see cref="Fit"/> : garde les proportions du design
-    /// (coefficient unique = minimum des deux), bandes latérales ou
-    /// verticales si la cible est d'un autre ratio.</para>
-    /// </summary>
-    public enum LayoutFitStrategy
-    {
-        /// <summary>
-        /// Value 0 is the enum default, so an unset strategy stretches each axis independently.
-        /// </summary>
-        StretchToFill = 0,
-        Fit = 1,
-    }
-
-    /// <summary>
     /// Transformation calculée entre le design (largeur/hauteur Conf* du
     /// .cshtml avant adaptation) et la surface réelle.
     /// </summary>

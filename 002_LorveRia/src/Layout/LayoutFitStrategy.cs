@@ -24,6 +24,12 @@ namespace LorveRia.Layout
         Stretch = 0,
 
         /// <summary>
+        ///     Même valeur que <see cref="Stretch" />, nom employé par <see cref="LayoutAdapter" /> :
+        ///     largeur et hauteur étirées séparément.
+        /// </summary>
+        StretchToFill = Stretch,
+
+        /// <summary>
         ///     Image préservée en ratio et centrée dans le cadre carré.
         /// </summary>
         Fit = 1

@@ -8,7 +8,6 @@ using LorsaRo.DTO.DevicesCommunication;
 using LorsaRo.DTO.DigitalSignage;
 using LorsaRo.DTO.Inscription;
 using LorsaRo.DTO.Playlist;
-using LorsaRo.Models.DataModels;
 using LorsaRo.Models.QueryResults;
 using LorsaRo.Models.TableModels;
 using System;

@@ -1,7 +1,6 @@
 using FluentFTP;
 using HtmlAgilityPack;
 using LorveRia.Controller;
-using LorveRia.OledbDownload;
 using LorsaRo.DTO.Server;
 using LorsaRo.Extensions;
 using System;

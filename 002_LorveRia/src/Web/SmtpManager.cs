@@ -168,25 +168,25 @@ namespace LorveRia.Web
             {
                 if (mode == CompteType.BrataVex)
                 {
-                    tpl = CommonResources.UsefullCommon.GetEmbeddedResource(resourceeMailNameSpace, "TplBrataVex.html");
+                    tpl = UsefullCommon.GetEmbeddedResource(resourceeMailNameSpace, "TplBrataVex.html");
                 }
                 else if (mode == CompteType.AlriTor)
                 {
-                    tpl = CommonResources.UsefullCommon.GetEmbeddedResource(resourceeMailNameSpace, "TplAlriTor.html");
+                    tpl = UsefullCommon.GetEmbeddedResource(resourceeMailNameSpace, "TplAlriTor.html");
                 }
                 else
                 {
-                    tpl = CommonResources.UsefullCommon.GetEmbeddedResource(resourceeMailNameSpace, "TplAll.html");
+                    tpl = UsefullCommon.GetEmbeddedResource(resourceeMailNameSpace, "TplAll.html");
                 }
             }
             else
             {
                 // Unbranded mail never carries the signature, whatever the caller asked for.
                 AddSignature = false;
-                tpl = CommonResources.UsefullCommon.GetEmbeddedResource(resourceeMailNameSpace, "TplNotBranded.html");
+                tpl = UsefullCommon.GetEmbeddedResource(resourceeMailNameSpace, "TplNotBranded.html");
             }
 
-            string template = CommonResources.UsefullCommon.GetEmbeddedResource(resourceeMailNameSpace, "TplSignatureAll.html");
+            string template = UsefullCommon.GetEmbeddedResource(resourceeMailNameSpace, "TplSignatureAll.html");
 
             MailMessage mail = new MailMessage();
             mail.IsBodyHtml = true;

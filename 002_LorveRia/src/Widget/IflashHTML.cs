@@ -1,6 +1,4 @@
-using LorveRia.Forms;
 using LorveRia.Tools;
-using LorsaRo.DAL.FillingMachine;
 using System;
 using System.Globalization;
 

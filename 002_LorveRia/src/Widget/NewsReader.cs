@@ -1,6 +1,6 @@
 using LorveRia.Controller;
 using LorveRia.Extensions;
-using LorveRia.Forms;
+using LorsaRo.Extensions;
 using LorveRia.Tools;
 using LorveRia.Web;
 using System;

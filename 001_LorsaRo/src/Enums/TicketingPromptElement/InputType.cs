@@ -1,23 +1,35 @@
-namespace LorsaRo.Enums.TicketingPromptElement
+namespace LorsaRo.Enums
 {
-    /// <summary>
-    /// Ces valeurs définissent les types de champs affichés dans le TicketingPrompt
-    /// </summary>
-    public enum InputType
+    public static partial class TicketingPromptElement
     {
         /// <summary>
-        /// Le champ est une zone de texte éditable
+        /// Ces valeurs définissent les types de champs affichés dans le TicketingPrompt
         /// </summary>
-        Textbox,
+        public enum InputType
+        {
+            /// <summary>
+            /// Le champ est une zone de texte éditable
+            /// </summary>
+            Textbox,
 
-        /// <summary>
-        /// Autre type de champ
-        /// </summary>
-        Other,
+            /// <summary>
+            /// Autre type de champ
+            /// </summary>
+            Other,
 
-        /// <summary>
-        /// Affichés dans une liste déroulante dans l'interface
-        /// </summary>
-        DropDown
+            /// <summary>
+            /// Affichés dans une liste déroulante dans l'interface
+            /// </summary>
+            DropDown,
+
+            /// <summary>Zone de texte masquée</summary>
+            Password,
+
+            // Names the callers use for the same controls; an alias gives the same ToString().
+            TextBox = Textbox,
+            Text = Textbox,
+            DropDownList = DropDown,
+            Liste = DropDown
+        }
     }
 }

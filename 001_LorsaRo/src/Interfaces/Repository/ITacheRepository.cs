@@ -1,7 +1,4 @@
 #pragma warning disable CS8601, CS8603, CS8604, CS8629
-using LorsaRo.Data_Models.Maps;
-using LorsaRo.Models.DBModels;
-using LorsaRo.Models.QueryModels;
 using LorsaRo.Models.QueryResults;
 using LorsaRo.Models.TableModels;
 using System;

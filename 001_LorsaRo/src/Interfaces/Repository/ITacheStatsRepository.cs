@@ -1,10 +1,6 @@
 #pragma warning disable CS8604
-using LorsaRo.Data_Models.Maps;
-using LorsaRo.Models.DBModels;
-using LorsaRo.Models.QueryModels;
 using LorsaRo.Models.QueryResults;
 using LorsaRo.Models.TableModels;
-using LorsaRo.ViewsModels.Responses;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
