@@ -14,16 +14,12 @@ using System.Threading.Tasks;
 using System.Text.Json;
 using System.Runtime.InteropServices;
 using System.Net;
-using LorsaRo.Domain;
 using LorsaRo.Interfaces;
 using System.Security.Principal;
 using Avalonia.Threading;
 
 using SyleTia.Classes.Helper;
-using LorveRia.Business;
-using SyleTia.Commands;
 using Avalonia.Markup.Xaml.MarkupExtensions;
-using SyleTia.UControls;
 
 
 

@@ -5,7 +5,6 @@ using Avalonia.Media;
 using Avalonia.Platform;
 using SyleTia.Classes;
 using SyleTia.Classes.Helper;
-using SyleTia.Commands;
 using System;
 using System.Linq;
 using System.Net.Http;

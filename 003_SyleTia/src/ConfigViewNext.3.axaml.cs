@@ -9,7 +9,6 @@ using Avalonia.Controls;
 using Avalonia.Input.Platform;
 using LorveRia.Web;
 using SyleTia.Classes;
-using SyleTia.Classes.Abstractions;
 using SyleTia.Classes.Extensions;
 using SyleTia.Classes.Helper;
 using SyleTia.Classes.Power;

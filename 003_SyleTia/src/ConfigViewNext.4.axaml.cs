@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing.Printing;
 using System.IO;
-using SyleTia.Classes.Abstractions;
 using System.Globalization;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;

@@ -6,8 +6,6 @@ using Avalonia.Threading;
 using Avalonia.VisualTree;
 using SyleTia.Classes;
 using SyleTia.Classes.Helper;
-using SyleTia.Modeles;
-using MsBox.Avalonia;
 using Newtonsoft.Json;
 using Svg;
 using Svg.Skia;

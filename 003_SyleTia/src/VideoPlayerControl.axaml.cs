@@ -12,7 +12,7 @@ using Avalonia.Threading;
 
 namespace SyleTia;
 
-public class VideoPlayerControl : UserControl, IDisposable
+public partial class VideoPlayerControl : UserControl, IDisposable
 {
     /// <summary>
     /// This value comes from LibVLC event MediaPlayerMediaChanged. It is sent asynchronously
@@ -35,8 +35,6 @@ public class VideoPlayerControl : UserControl, IDisposable
     private readonly MediaPlayer _libMediaPlayer;
     private bool _disposed;
 
-    [GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "12.2.1.0")]
-    internal SyleTia.Controls.UI.VlcVideoView VideoViewControl;
 
     // Volume value (0-100) that is restored when unmuting. -1 means not currently muted.
     private int _volumeBeforeMute = -1;
@@ -344,17 +342,5 @@ public class VideoPlayerControl : UserControl, IDisposable
                 PlayerErrorHelper.SendError("VideoPlayerControl deferred dispose ERROR", ex);
             }
         });
-    }
-
-    [GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "12.2.1.0")]
-    [ExcludeFromCodeCoverage]
-    public void InitializeComponent(bool loadXaml = true)
-    {
-        if (loadXaml)
-        {
-            Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
-        }
-        var nameScope = NameScopeExtensions.FindNameScope(this);
-        VideoViewControl = nameScope?.Find<SyleTia.Controls.UI.VlcVideoView>("VideoViewControl");
     }
 }

@@ -4,19 +4,14 @@ using Avalonia.Controls.ApplicationLifetimes;
 using LibVLCSharp.Shared;
 
 using LorveRia;
-using LorveRia.MediaItem;
 
 using LorsaRo.DTO.DevicesCommunication;
 using LorsaRo.Enums;
 using LorsaRo.Enums.Device;
 
-using SyleTia.Classes.Appointment;
 using SyleTia.Classes.Helper;
 using SyleTia.Classes.Power;
 using SyleTia.Classes.Services;
-using SyleTia.ViewModels;
-using SyleTia.ViewModels.Core;
-using SyleTia.Views;
 
 using System;
 using System.Diagnostics;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using LorveRia.Widget;
-using LorsaRo.BO.Signage;
 using LorsaRo.DTO.DigitalSignage;
 using SyleTia.Classes.Helper;
 using Avalonia;

@@ -10,7 +10,6 @@ using Avalonia.Media;
 using Avalonia.Threading;
 using LorveRia;
 using LorveRia.Controller;
-using LorveRia.Controller.APIClient;
 using LorveRia.Web;
 using LorsaRo;
 using LorsaRo.DTO.APIQuery;

@@ -7,25 +7,16 @@ using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Threading;
-using AvRichTextBox;
 using HtmlAgilityPack;
 using log4net;
 using LorveRia.Controller;
-using LorsaRo.DTO.AASDC;
-using LorsaRo.DTO.Exchange;
 using LorsaRo.DTO.Inscription;
-using LorsaRo.DTO.SignalR;
-using LorsaRo.DTO.Ticketing;
 using LorsaRo.DTO.Vitale;
 using LorsaRo.Enums;
 using SyleTia.Classes;
-using SyleTia.Classes.AnnouncementEngine;
 using SyleTia.Classes.Diagnostics;
 using SyleTia.Classes.Extensions;
-using SyleTia.Classes.East.TicketObjectsFormatting;
-using Egelke.Eid.Client;
 using SyleTia.Controls.UI;
-using SyleTia.DataAdapters.TabCapability;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -439,7 +430,6 @@ namespace SyleTia.Controls
         }
 
 
-        private static readonly object _sharedEidReadersLock = new object();
 
 
         // begins displaying feedback to the user that patient's info are loading...
@@ -456,16 +446,6 @@ namespace SyleTia.Controls
                 CloseByOwnerOnly = true,
                 Taille = Controls.UI.BelvarioOverlay.TailleDeclaree(BorderStatePopup)
             });
-        }
-        private sealed class TaskButtonCacheEntry
-        {
-            public StackPanel Root;
-            public Button Btn;
-            public string Libelle;
-            public string ImgRelPath;
-            public string ColorTask;
-            public double ButtonHeight;
-            public double ButtonWidth;
         }
 
 

@@ -3,27 +3,19 @@ using Avalonia.Controls;
 using Avalonia.Controls.Documents;
 using Avalonia.Layout;
 using Avalonia.Media;
-using LorveRia.Helper;
-using LorsaRo.Entities.Tache;
-using SyleTia.Classes.Enums.Control;
 using SyleTia.Classes.Extensions;
 using SyleTia.Classes.Helper;
-using SyleTia.Classes.User;
 using System;
 using System.Data;
 using System.Data.Common;
 using Avalonia.Controls.Primitives;
-using Egelke.Eid.Client;
 using System.Management;
 using HtmlAgilityPack;
 using SyleTia.Classes;
 using System.Drawing;
-using LorsaRo.Entities.Tache.Mws;
-using LorveRia.Data;
 using Avalonia.Threading;
 using Avalonia.Utilities;
 using Avalonia.Controls.Shapes;
-using LorveRia.Entities.RiaEcrf;
 using Avalonia.Input;
 using LorveRia;
 using SyleTia.Classes.Logic;
@@ -31,7 +23,6 @@ using Avalonia.Data;
 using SyleTia.Classes.Printer;
 using LorsaRo.Enums.Printer;
 using SyleTia.Classes.Media;
-using LorveRia.Controller.Printer;
 using SyleTia.Controls.UI;
 using Color = System.Drawing.Color;
 
@@ -883,7 +874,6 @@ namespace SyleTia.Controls
         /// This reader set is static, so every instance shares it, while RegistrationEidreaders
         /// belongs to one instance.
         /// </summary>
-        private static Egelke.Eid.Client.Readers _sharedEidReaders;
 
         private const int PromptStackIdx = 2;
 

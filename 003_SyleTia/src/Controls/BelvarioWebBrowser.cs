@@ -1,20 +1,14 @@
-using LorveRia.Helper;
 using LorveRia.Widget;
 using LorsaRo.BO.Com;
-using LorsaRo.BO.DataBase.Com;
 using LorsaRo.Extensions;
 using SyleTia.Classes;
 using SyleTia.Classes.DownloadManagement;
-using SyleTia.Classes.Display;
 using SyleTia.Classes.Extensions;
 using SyleTia.Classes.Helper;
 using SyleTia.Classes.Platform;
-using SyleTia.Classes.Platform.Keyboard;
 using SyleTia.Classes.Platform.Overlay;
-using SyleTia.Classes.Platform.Power;
 using SyleTia.Classes.Platform.Web;
 using SyleTia.Controls.AutoCompleteTB;
-using SyleTia.Controls.MBCore;
 using SyleTia.VirtualKeyboard.Controls;
 using SyleTia.VirtualKeyboard.LogicalKeys;
 using Avalonia;
@@ -33,7 +27,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text.Json;
-using System.Reactive;
 using System.Threading.Tasks;
 
 namespace SyleTia.Controls

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using LorveRia;
 using LorveRia.Controller;
 using LorveRia.Voice;
-using LorveRia.Web.Downloader;
+using static LorveRia.Web.Downloader;
 using LorsaRo.DTO.Player;
 using LorsaRo.Extensions;
 using SyleTia.Classes.Extensions;

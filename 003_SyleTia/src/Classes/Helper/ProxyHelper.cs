@@ -1,4 +1,3 @@
-using LorveRia.Classes;
 using LorveRia.Controller;
 using SyleTia.Classes.PlayerConfig;
 using System.IO;

@@ -3,7 +3,6 @@ using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Platform;
-using LorveRia.Helper;
 using SyleTia.Classes.Helper;
 using System;
 using System.Collections.Generic;

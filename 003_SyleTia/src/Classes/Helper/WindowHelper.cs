@@ -12,8 +12,6 @@ using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Threading;
 using AlriTorPlatformLibrary;
-using MsBox.Avalonia;
-using MsBox.Avalonia.Enums;
 using SyleTia.Classes.Platform.Overlay;
 
 namespace SyleTia.Classes.Helper

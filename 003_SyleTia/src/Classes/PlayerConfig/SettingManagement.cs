@@ -11,7 +11,6 @@ using System.Runtime.InteropServices;
 using System.Reflection.Metadata;
 using System.CodeDom;
 using Microsoft.Extensions.Configuration;
-using SyleTia.Services.Shared;
 
 namespace SyleTia.Classes.PlayerConfig
 {

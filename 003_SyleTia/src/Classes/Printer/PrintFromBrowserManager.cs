@@ -1,7 +1,5 @@
 using SyleTia.Classes.Helper;
 using Avalonia.Controls;
-using MsBox.Avalonia;
-using MsBox.Avalonia.Enums;
 using System;
 using System.Linq.Expressions;
 using System.Net.Http;

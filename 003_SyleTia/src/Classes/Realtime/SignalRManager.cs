@@ -4,8 +4,6 @@ using LorveRia;
 using LorveRia.Web;
 using LorsaRo.DTO.DevicesCommunication;
 using LorsaRo.Enums.RustDesk;
-using LorsaRo.Enums.TicketsStatus;
-using SyleTia.Classes.Game.Dao;
 using SyleTia.Classes.Helper;
 using SyleTia.Classes.Services;
 using SyleTia.Controls;

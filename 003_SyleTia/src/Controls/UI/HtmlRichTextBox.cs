@@ -3,7 +3,6 @@ using HtmlAgilityPack;
 using LorsaRo.Extensions;
 using SyleTia.Classes.Diagnostics;
 using SyleTia.Classes.Helper;
-using SyleTia.Controls.UI.Headers;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Documents;

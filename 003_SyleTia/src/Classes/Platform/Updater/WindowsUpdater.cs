@@ -1,7 +1,6 @@
 using Avalonia.Threading;
 using SyleTia.Classes.Abstractions;
 using SyleTia.Classes.Helper;
-using SyleTia.Classes.Platform.Services;
 using System;
 using System.Runtime.Versioning;
 using System.Threading.Tasks;

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using SyleTia.Classes.Helper;
-using SyleTia.Services.Shared;
 
 namespace SyleTia.Classes.Platform.Web
 {
