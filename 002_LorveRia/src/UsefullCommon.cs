@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using HtmlAgilityPack;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
@@ -19,6 +23,109 @@ namespace LorveRia
         public static string GetResourcesInscription(string key, CultureInfo ci)
         {
             return ResourceInscription.ResourceManager.GetString(key, ci);
+        }
+
+        public static string GetResourcesPublicCaller(string key, CultureInfo ci)
+        {
+            return ResourcePublicCaller.ResourceManager.GetString(key, ci);
+        }
+
+        public static string GetResourcesGrid(string key, CultureInfo ci)
+        {
+            return ResourceGrid.ResourceManager.GetString(key, ci);
+        }
+
+        public static string GetResourcesMeteo(string key, CultureInfo ci)
+        {
+            return ResourceMeteo.ResourceManager.GetString(key, ci);
+        }
+
+        public static string GetResourcesMessages(string key, CultureInfo ci)
+        {
+            return ResourceMessages.ResourceManager.GetString(key, ci);
+        }
+
+        public static string GetResourceStatParTachePublic(string key, CultureInfo ci)
+        {
+            return ResourceStatParTachePublic.ResourceManager.GetString(key, ci);
+        }
+
+        /// <summary>The probable-wait widget shares the labels of the per-task statistics.</summary>
+        public static string GetResourceTempParTachePrevuPublic(string key, CultureInfo ci)
+        {
+            return ResourceStatParTachePublic.ResourceManager.GetString(key, ci);
+        }
+
+        /// <summary>
+        /// Reads an inline CSS style ("width:10px; color:red") into a dictionary: keys lower-cased,
+        /// keys and values trimmed; a later declaration of a key wins.
+        /// </summary>
+        public static Dictionary<string, string> GetHTMLStylesDictionnary(string style)
+        {
+            var styles = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (string declaration in (style ?? string.Empty).Split(';'))
+            {
+                int colon = declaration.IndexOf(':');
+                if (colon <= 0)
+                    continue;
+                string key = declaration.Substring(0, colon).Trim().ToLowerInvariant();
+                if (key.Length > 0)
+                    styles[key] = declaration.Substring(colon + 1).Trim();
+            }
+            return styles;
+        }
+
+        /// <summary>
+        /// Attributes of the first tag of an HTML fragment (names lower-cased, values decoded),
+        /// e.g. the parameters of a <c>&lt;uc:widget type="clock" id="c1" .../&gt;</c> tag.
+        /// </summary>
+        public static Dictionary<string, string> Read_InnerTag(string html)
+        {
+            var attributes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            var doc = new HtmlDocument();
+            doc.LoadHtml(html ?? string.Empty);
+            HtmlNode tag = doc.DocumentNode.Descendants().FirstOrDefault(n => n.NodeType == HtmlNodeType.Element);
+            if (tag != null)
+            {
+                foreach (HtmlAttribute attribute in tag.Attributes)
+                    attributes[attribute.Name.ToLowerInvariant()] = attribute.DeEntitizeValue;
+            }
+            return attributes;
+        }
+
+        /// <summary>Attribute of a media player widget that names its playlists (ids separated by ',' or ';').</summary>
+        public const string PlaylistIdsAttribute = "playlistid";
+
+        /// <summary>
+        /// Playlist ids (numbers) a screen plays: the <see cref="PlaylistIdsAttribute"/> of each
+        /// <c>type="mediaplayer"</c> widget of its HTML, or the value its Properties give that
+        /// widget (<c>playlistid_{widgetid}=…</c>, which wins, as the layout reader applies it).
+        /// </summary>
+        public static List<int> GetScreenPlaylistIds(string screenProperties, string contentHtml)
+        {
+            var overrides = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (string pair in (screenProperties ?? string.Empty).TrimStart('?').Split('&'))
+            {
+                int eq = pair.IndexOf('=');
+                string key = eq < 0 ? pair : pair.Substring(0, eq);
+                if (key.StartsWith(PlaylistIdsAttribute + "_", StringComparison.OrdinalIgnoreCase))
+                    overrides[key.Substring(PlaylistIdsAttribute.Length + 1)] = eq < 0 ? string.Empty : WebUtility.UrlDecode(pair.Substring(eq + 1));
+            }
+
+            var ids = new List<int>();
+            var doc = new HtmlDocument();
+            doc.LoadHtml(contentHtml ?? string.Empty);
+            foreach (HtmlNode widget in doc.DocumentNode.Descendants().Where(n => string.Equals(n.GetAttributeValue("type", null), "mediaplayer", StringComparison.OrdinalIgnoreCase)))
+            {
+                string id = widget.GetAttributeValue("id", string.Empty);
+                string list = overrides.TryGetValue(id, out string fromProperties) ? fromProperties : widget.GetAttributeValue(PlaylistIdsAttribute, string.Empty);
+                foreach (string playlistId in list.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+                {
+                    if (int.TryParse(playlistId, out int plid) && !ids.Contains(plid))
+                        ids.Add(plid);
+                }
+            }
+            return ids;
         }
 
         /// <summary>Writes the object as indented JSON, creating the folder if needed.</summary>

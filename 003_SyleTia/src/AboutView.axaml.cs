@@ -30,7 +30,7 @@ public partial class AboutView : UserControl, IHostedDialogView
 		try
 		{
 			bool isWindowHosted = Avalonia.Application.Current?.ApplicationLifetime is Avalonia.Controls.ApplicationLifetimes.IClassicDesktopStyleApplicationLifetime
-				|| Device.DeviceInputCapabilities.HasTouchScreenOrFalse;
+				|| SyleTia.Classes.Platform.Device.DeviceInputCapabilities.HasTouchScreenOrFalse;
 			// Comfort tokens are merged after the base ConfigTokens from the XAML, so their
 			// DynamicResource values take precedence; any other policy result keeps the base
 			// spacing.

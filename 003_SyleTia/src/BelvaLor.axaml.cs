@@ -100,7 +100,7 @@ namespace SyleTia
         {
             output.AppendLine(element.GetType().ToString() + " name " + element.GetValue<string>(StyledElement.NameProperty));
 
-            var items = VisualExtensions.GetVisualChildren(element as Visual).ToArray();
+            var items = Avalonia.VisualTree.VisualExtensions.GetVisualChildren(element as Visual).ToArray();
 
             int count = items.Count();
 
@@ -345,7 +345,7 @@ namespace SyleTia
             // Lecture et résultat de l’interface.
             InterfaceDataHolder holder = await new XMLHtmlReader().Read_Interface(strInterface, devProfile);
 
-            Classes.Diagnostics.UiDiag.Log($"[UISTALL] Read_Interface (parse+création widgets) = {swParse.ElapsedMilliseconds} ms (chrono continue jusqu'au TOTAL)");
+            SyleTia.Classes.Diagnostics.UiDiag.Log($"[UISTALL] Read_Interface (parse+création widgets) = {swParse.ElapsedMilliseconds} ms (chrono continue jusqu'au TOTAL)");
 
             // Nothing is attached when parsing returns null, and the previous widgets stay gone.
             if (holder == null)
@@ -382,7 +382,7 @@ namespace SyleTia
 
                 string path = AppContextParams.ServerRoot + imgUrl.TrimStart('/');
                 PlayerErrorHelper.WriteLogInfo($"BelvaLor.AddElementsToContainerAsync bg URL extracted: imgUrl='{imgUrl}' path='{path}'");
-                string el = await DownloadManager.GetResourcePathAsync(path, imgUrl);
+                string el = await DownloadManager.GetResourcePathAsync(path, imgUrl, "");
                 PlayerErrorHelper.WriteLogInfo($"BelvaLor.AddElementsToContainerAsync GetResourcePathAsync returned el='{el}'");
                 imgUrl = el.ToFullPath();
                 PlayerErrorHelper.WriteLogInfo($"BelvaLor.AddElementsToContainerAsync ToFullPath: imgUrl='{imgUrl}' (RootDataFolder='{AppContextParams.RootDataFolder}')");
@@ -432,7 +432,7 @@ namespace SyleTia
                     mw.BelvaLorCurrentScreen.MainCanvas.Children.Add(belvarioScValue.ScrollableElement_MBBorder);
                     swAttach.Stop();
                     renderedCount++;
-                    Classes.Diagnostics.UiDiag.Log($"[BUILD-PROF] attach type={belvarioScValue.GetType().Name} ms={swAttach.ElapsedMilliseconds}");
+                    SyleTia.Classes.Diagnostics.UiDiag.Log($"[BUILD-PROF] attach type={belvarioScValue.GetType().Name} ms={swAttach.ElapsedMilliseconds}");
                     PlayerErrorHelper.WriteLogInfo($"BelvaLor.AddElementsToContainerAsync widget #{renderedCount} added: name='{belvarioScValue.Name}' type='{belvarioScValue.GetType().Name}' size={belvarioScValue.Width}x{belvarioScValue.Height}");
                 }
                 else if (control != null)
@@ -449,7 +449,7 @@ namespace SyleTia
             mw.SetLayoutTransformMainCanvas();
 
             swParse.Stop();
-            Classes.Diagnostics.UiDiag.Log($"[UISTALL] AddElementsToContainerAsync TOTAL = {swParse.ElapsedMilliseconds} ms ({renderedCount} widgets)");
+            SyleTia.Classes.Diagnostics.UiDiag.Log($"[UISTALL] AddElementsToContainerAsync TOTAL = {swParse.ElapsedMilliseconds} ms ({renderedCount} widgets)");
 
             PlayerErrorHelper.WriteLogInfo($"BelvaLor.AddElementsToContainerAsync <<< {renderedCount} widgets attached, MainCanvas.Children.Count={mw.BelvaLorCurrentScreen.MainCanvas.Children.Count}");
             MemoryDiagnostics.MarkNativeHeap("NewScreen.built");

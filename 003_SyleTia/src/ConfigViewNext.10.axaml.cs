@@ -195,7 +195,7 @@ public partial class ConfigViewNext : UserControl, IMessageBoxHost
 
 
             PlayerErrorHelper.WriteLogInfo($"ConfigViewNext.YesButton_Click calling VitaleReaderManager.CreateAssetsAsync");
-            await Classes.Vitale.VitaleReaderManager.Current.CreateAssetsAsync().ConfigureAwait(true);
+            await SyleTia.Classes.Vitale.VitaleReaderManager.Current.CreateAssetsAsync().ConfigureAwait(true);
             PlayerErrorHelper.WriteLogInfo($"ConfigViewNext.YesButton_Click VitaleReaderManager.CreateAssetsAsync done");
 
             // Hidden so the save cannot be triggered again while the screen closes and reloads.

@@ -41,7 +41,7 @@ namespace SyleTia
             if (TopLevel.GetTopLevel(this) is { } toplevel && toplevel.Clipboard is { } clipboard)
                 _ = clipboard.SetTextAsync(imat);
 
-            TestRetour.Text = string.Format(Resources.Resources.CopyClipboard, imat);
+            TestRetour.Text = string.Format(SyleTia.Resources.Resources.CopyClipboard, imat);
         }
 
         private async void Restart_Click(object sender, RoutedEventArgs e)
@@ -67,7 +67,7 @@ namespace SyleTia
                 if (isInstalled)
                 {
                     string rustDeskId = SettingsHelper.AppSettings.RustDeskId;
-                    tbRustDeskId.Text = string.IsNullOrEmpty(rustDeskId) ? Resources.Resources.RustDeskIdUnknown : string.Format(Resources.Resources.RustDeskIdFormat, rustDeskId);
+                    tbRustDeskId.Text = string.IsNullOrEmpty(rustDeskId) ? SyleTia.Resources.Resources.RustDeskIdUnknown : string.Format(SyleTia.Resources.Resources.RustDeskIdFormat, rustDeskId);
                     tbRustDeskId.IsVisible = true;
 
                     // État du client Portable + version, rafraîchis en asynchrone.
@@ -136,8 +136,8 @@ namespace SyleTia
             {
                 var dialogOpened = BatteryOptimizationExemption.TryRequest();
                 TestRetour.Text = dialogOpened
-                    ? Resources.Resources.BatteryExemptionRequired
-                    : Resources.Resources.BatteryExemptionUnavailable;
+                    ? SyleTia.Resources.Resources.BatteryExemptionRequired
+                    : SyleTia.Resources.Resources.BatteryExemptionUnavailable;
                 // Une demande système affichée bloque l'enregistrement ; une demande indisponible le laisse poursuivre.
                 PlayerErrorHelper.WriteLogInfo(
                     "ConfigViewNext.FirstCheck : app NON exemptée Doze — " +
@@ -154,12 +154,12 @@ namespace SyleTia
             // l'enregistrement ; MaybeHidden ou indisponible laissent le device poursuivre.
             if (!DeviceAdminActivation.IsActive())
             {
-                var outcome = DeviceAdminActivation.TryRequest(Resources.Resources.DeviceAdminExplanation);
+                var outcome = DeviceAdminActivation.TryRequest(SyleTia.Resources.Resources.DeviceAdminExplanation);
                 TestRetour.Text = outcome switch
                 {
-                    DeviceAdminRequestOutcome.Shown => Resources.Resources.DeviceAdminRequired,
-                    DeviceAdminRequestOutcome.MaybeHidden => Resources.Resources.DeviceAdminMaybeHidden,
-                    _ => Resources.Resources.DeviceAdminUnavailable
+                    DeviceAdminRequestOutcome.Shown => SyleTia.Resources.Resources.DeviceAdminRequired,
+                    DeviceAdminRequestOutcome.MaybeHidden => SyleTia.Resources.Resources.DeviceAdminMaybeHidden,
+                    _ => SyleTia.Resources.Resources.DeviceAdminUnavailable
                 };
                 var dialogOpened = outcome == DeviceAdminRequestOutcome.Shown;
                 PlayerErrorHelper.WriteLogInfo(
@@ -180,7 +180,7 @@ namespace SyleTia
                  : oValue + "/";
             if (string.IsNullOrEmpty(oValue))
             {
-                TestRetour.Text = Resources.Resources.ServerRoot + " " + Resources.Resources.Requis;
+                TestRetour.Text = SyleTia.Resources.Resources.ServerRoot + " " + SyleTia.Resources.Resources.Requis;
                 return false;
             }
             else
@@ -191,7 +191,7 @@ namespace SyleTia
                 }
                 else
                 {
-                    TestRetour.Text = Resources.Resources.ServerRoot + " " + Resources.Resources.Invalide;
+                    TestRetour.Text = SyleTia.Resources.Resources.ServerRoot + " " + SyleTia.Resources.Resources.Invalide;
                     return false;
                 }
             }
@@ -206,8 +206,8 @@ namespace SyleTia
                 // rewritten, so the stored value always keeps the scheme the user typed.
                 if (!srv.IsUrlValid() || srv.StartsWith("https", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    TestRetour.Text = Resources.Resources.ProxyURL + " " + Resources.Resources.Invalide
-                        + " " + Resources.Resources.ProxyMustStartWithHttp;
+                    TestRetour.Text = SyleTia.Resources.Resources.ProxyURL + " " + SyleTia.Resources.Resources.Invalide
+                        + " " + SyleTia.Resources.Resources.ProxyMustStartWithHttp;
                     return false;
                 }
                 // The password is only appended after a login; a password typed without a login is
@@ -265,8 +265,8 @@ namespace SyleTia
                 // Custom : l'URL saisie DOIT désigner le proxy ; aucun retour silencieux sur une autre URL n'est toléré.
                 if (!ProxySettingsResolver.TryNormalizeProxyHost(InputTextBoxserverProxy.TextOrEmpty().Trim(), out var manualHost))
                 {
-                    TestRetour.Text = Resources.Resources.ProxyURL + " " + Resources.Resources.Invalide
-                        + " " + Resources.Resources.ProxyMustStartWithHttp;
+                    TestRetour.Text = SyleTia.Resources.Resources.ProxyURL + " " + SyleTia.Resources.Resources.Invalide
+                        + " " + SyleTia.Resources.Resources.ProxyMustStartWithHttp;
                     return false;
                 }
                 var manualProxy = ProxyHelper.BuildProxy(
@@ -308,20 +308,20 @@ namespace SyleTia
                         {
                             using var sr = new StreamReader(stream, System.Text.Encoding.UTF8);
                             string txt = sr.ReadToEnd();
-                            sout = Resources.Resources.ConnectionOK + " code : " + (int)response.StatusCode;
+                            sout = SyleTia.Resources.Resources.ConnectionOK + " code : " + (int)response.StatusCode;
 
                             success = true;
                         }
                     }
                     else
                     {
-                        sout = Resources.Resources.ConnectionKO + " code : " + (int)response.StatusCode;
+                        sout = SyleTia.Resources.Resources.ConnectionKO + " code : " + (int)response.StatusCode;
                     }
                 }
             }
             catch (Exception ex)
             {
-                sout = Resources.Resources.ConnectionKO + " : " + ex.Message;
+                sout = SyleTia.Resources.Resources.ConnectionKO + " : " + ex.Message;
                 if (ex.InnerException != null)
                     sout += $" {ex.InnerException.Message}";
             }
@@ -341,7 +341,7 @@ namespace SyleTia
                 // typed.
                 if (string.IsNullOrEmpty(InputCodePlayer.Text))
                 {
-                    TestRetour.Text = Resources.Resources.CodeAssoRequis;
+                    TestRetour.Text = SyleTia.Resources.Resources.CodeAssoRequis;
                     return;
                 }
                 // The code is always sent with exactly one leading "@": "@@12 " and "12" both
@@ -370,24 +370,24 @@ namespace SyleTia
                                 // with a 2xx status, is reported as a server response error.
                                 if (bool.TryParse(txt, out bool bres))
                                 {
-                                    sout = bres ? string.Format(Resources.Resources.AssoOK, immat) : string.Format(Resources.Resources.AssoKO, immat);
+                                    sout = bres ? string.Format(SyleTia.Resources.Resources.AssoOK, immat) : string.Format(SyleTia.Resources.Resources.AssoKO, immat);
                                 }
                                 else
                                 {
-                                    sout = Resources.Resources.ServeurResponseError;
+                                    sout = SyleTia.Resources.Resources.ServeurResponseError;
                                 }
                             }
                         }
                     }
                     else
                     {
-                        sout = Resources.Resources.ServeurResponseError;
+                        sout = SyleTia.Resources.Resources.ServeurResponseError;
                     }
                 }
             }
             catch (Exception ex)
             {
-                string description = string.Format(Resources.Resources.AssoKO, immat) + ex.Message;
+                string description = string.Format(SyleTia.Resources.Resources.AssoKO, immat) + ex.Message;
                 sout = description;
             }
 
@@ -430,7 +430,7 @@ namespace SyleTia
                 // but cannot be chosen on Android.
                 rbProxySystem.IsEnabled = false;
                 rbProxySystem.Opacity = 0.35;
-                lblProxySystemHelp.Text = Resources.Resources.ProxyModeUnavailableAndroid;
+                lblProxySystemHelp.Text = SyleTia.Resources.Resources.ProxyModeUnavailableAndroid;
                 lblProxySystemHelp.Opacity = 0.35;
             }
             AppliquerEtatChampsProxy();
@@ -490,7 +490,7 @@ namespace SyleTia
             // Prerequis: enregistré côté BDD
             if (pkDevice <= 0)
             {
-                TestRetour.Text = Resources.Resources.DeviceNotRegistered;
+                TestRetour.Text = SyleTia.Resources.Resources.DeviceNotRegistered;
                 return;
             }
 
@@ -499,9 +499,9 @@ namespace SyleTia
             // shown as a failure with the agent error.
             TestRetour.Text = res switch
             {
-                2 => Resources.Resources.DWAgentAlreadyInstalled,
-                0 => Resources.Resources.DWAgentInstallOK,
-                _ => Resources.Resources.DWAgentInstallKO + " " + DWAgent.Error
+                2 => SyleTia.Resources.Resources.DWAgentAlreadyInstalled,
+                0 => SyleTia.Resources.Resources.DWAgentInstallOK,
+                _ => SyleTia.Resources.Resources.DWAgentInstallKO + " " + DWAgent.Error
             };
         }
 
@@ -521,7 +521,7 @@ namespace SyleTia
             // Prerequis: enregistré côté BDD
             if (pid <= 0)
             {
-                TestRetour.Text = Resources.Resources.DeviceNotRegistered;
+                TestRetour.Text = SyleTia.Resources.Resources.DeviceNotRegistered;
                 return;
             }
 
@@ -533,7 +533,7 @@ namespace SyleTia
                 // The button is hidden at once so that a fast completion event cannot find it
                 // still clickable.
                 InstallRustDesk.IsVisible = false; // l'événement peut arriver en moins d'1s — masque le bouton immédiatement
-                TestRetour.Text = Resources.Resources.RustDeskInstalling;
+                TestRetour.Text = SyleTia.Resources.Resources.RustDeskInstalling;
 
                 // Source unique de vérité = IRustDeskService. Délai de sûreté 3 min.
                 var service = app.RustDesk;
@@ -569,7 +569,7 @@ namespace SyleTia
                 if (!_detached)
                 {
                     UpdateRustDeskInfo(); // affiche l'ID si installation réussie
-                    TestRetour.Text = success ? string.Empty : Resources.Resources.RustDeskInstallFailed;
+                    TestRetour.Text = success ? string.Empty : SyleTia.Resources.Resources.RustDeskInstallFailed;
                 }
             }
         }

@@ -337,7 +337,7 @@ namespace SyleTia
                 {
                     try
                     {
-                        if (!ev.Success && !string.IsNullOrEmpty(ev.Message))
+                        if (!ev.IsOk && !string.IsNullOrEmpty(ev.Message))
                         {
                             TestPrinterResult.Text = "Échec impression : " + ev.Message;
                             TestPrinterResult.Foreground = Brushes.Red;

@@ -10,6 +10,7 @@ using SyleTia.Classes.Helper;
 using LorsaRo.DTO.DevicesCommunication;
 using LorsaRo;
 using LorsaRo.Constantes;
+using LorveRia;
 using SyleTia.Updater;
 using System.Threading.Tasks;
 using Avalonia.Interactivity;
@@ -76,7 +77,7 @@ public partial class ConfigViewNext : UserControl, IMessageBoxHost
         if (SquirrelHelper.IsFirstStart)
             TestRetour.Text = "--";
         else if (SilentUpdater.UpdateDeployed)
-            TestRetour.Text = Resources.Resources.HasPendingUpdate;
+            TestRetour.Text = SyleTia.Resources.Resources.HasPendingUpdate;
 
         TestConnection.SetValue(ToolTip.TipProperty, "Is NetWorkConnection OK: " + AppContextParams.NetWorkConnectionState);
 
@@ -183,7 +184,7 @@ public partial class ConfigViewNext : UserControl, IMessageBoxHost
         // Relies on the printer combo selection made just above, so this must stay after the
         // selection code.
         PrinterDetectInfo.Text = _uiDocumentMode && !IsNonePrinterSelected()
-            ? string.Format(Resources.Resources.DetectedDocumentInfo, ResolveSelectedPrinterName())
+            ? string.Format(SyleTia.Resources.Resources.DetectedDocumentInfo, ResolveSelectedPrinterName())
             : string.Empty;
         _printerComboLoading = false;
         ApplyPaperWidthReadOnly();

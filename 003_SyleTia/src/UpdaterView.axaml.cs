@@ -9,6 +9,7 @@ using SyleTia.Classes.Platform.Device;
 using SyleTia.Classes.Services;
 using SyleTia.Controls.UI;
 using SyleTia.Resources;
+using SyleTia.Updater;
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;

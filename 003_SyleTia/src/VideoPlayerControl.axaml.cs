@@ -46,7 +46,7 @@ public partial class VideoPlayerControl : UserControl, IDisposable
         var swProf = System.Diagnostics.Stopwatch.StartNew();
         InitializeComponent();
         var axamlMs = swProf.ElapsedMilliseconds;
-        _libVLC = Classes.Media.LibVLCManager.Instance.LibVLC;
+        _libVLC = SyleTia.Classes.Media.LibVLCManager.Instance.LibVLC;
         swProf.Restart();
         _libMediaPlayer = new MediaPlayer(_libVLC);
         var newMediaPlayerMs = swProf.ElapsedMilliseconds;

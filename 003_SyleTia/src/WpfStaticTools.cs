@@ -20,7 +20,6 @@ using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
 using System.Web;
-using static SyleTia.clsCommon;
 
 namespace SyleTia
 {
@@ -148,7 +147,7 @@ namespace SyleTia
         /// Returns null when the dictionary is null or the key is absent. The value is always split
         /// on ';'; sep and regex are not used.
         /// </summary>
-        public static string[] ConvertToArrDictionnaryEntry(Dictionary<string,string> ItemAttributes, string key, string sep = ";", string regex = "'[^\"]*'")
+        public static string[] ConvertToArrDictionnaryEntry(this Dictionary<string,string> ItemAttributes, string key = "data-aknav", string sep = ";", string regex = "'[^\"]*'")
         {
             try
             {

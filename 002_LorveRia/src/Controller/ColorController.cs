@@ -10,7 +10,7 @@ namespace LorveRia.Controller
         /// A positive factor (up to 1) moves each channel towards white, a negative one towards
         /// black; the alpha is kept.
         /// </summary>
-        public static Color ChangeColorBrightness(Color color, float correctionFactor)
+        public static Color ChangeColorBrightness(this Color color, float correctionFactor)
         {
             float r = color.R, g = color.G, b = color.B;
             if (correctionFactor < 0)

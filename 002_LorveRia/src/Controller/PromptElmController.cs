@@ -12,12 +12,12 @@ using System.Text.RegularExpressions;
 
 namespace LorveRia.Controller
 {
-    public class PromptElmController
+    public static class PromptElmController
     {
         /// <summary>
         /// An explicit label wins. The resource lookup is keyed by FieldName in the given culture.
         /// </summary>
-        public static string GetDefaultLbl(PromptElm el, CultureInfo ci)
+        public static string GetDefaultLbl(this PromptElm el, CultureInfo ci)
         {
             var lib = el.FieldLabel;
 

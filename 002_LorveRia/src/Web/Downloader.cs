@@ -110,7 +110,7 @@ public class Downloader
         }
     }
 
-    public async Task DownloadFileAsync(Uri siteUri, string localPath, Action<object?, DownloadEvents>? onDownloadCompleted)
+    public async Task DownloadFileAsync(Uri siteUri, string localPath, Action<object?, DownloadEvents>? onDownloadCompleted = null)
     {
         var success = false;
         // Fichier temporaire UNIQUE par téléchargement : deux téléchargements simultanés

@@ -1077,7 +1077,7 @@ namespace SyleTia.Controls
         private void DrawShine(Point c, double r)
         {
             double shineR = r * 0.95;
-            Path shine = new Path
+            Avalonia.Controls.Shapes.Path shine = new Avalonia.Controls.Shapes.Path
             {
                 Fill = GetShineBrush(),
                 Data = new EllipseGeometry

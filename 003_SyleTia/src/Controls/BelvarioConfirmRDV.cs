@@ -305,7 +305,7 @@ namespace SyleTia.Controls
             //Fond derriere la carte : un tap dessus ferme le message.
             if (!window.BelvaLorCurrentScreen.MainCanvas.ContainsExt(SpBackgroundPopup))
             {
-                _ = window.BelvaLorCurrentScreen.MainCanvas.Children.Add(SpBackgroundPopup);
+                window.BelvaLorCurrentScreen.MainCanvas.Children.Add(SpBackgroundPopup);
             }
             //Fermeture au tap sur la carte elle-meme.
             if (!_tapFermetureAbonne)
@@ -856,12 +856,11 @@ namespace SyleTia.Controls
             }
 
             // This is the default display time of the result popup.
-            // GetMessageConfirmationRendezVous receives it by ref and may replace it for a given
-            // return code.
+            // GetMessageConfirmationRendezVous sets it for the return code.
             maxdelayinms = 5000;
             string strminwaitconfirm = await GetMinConfirmRDVAsync();
             string strmaxwaitconfirm = await GetMaxConfirmRDVAsync();
-            messageconf = SharedInscriptionController.GetMessageConfirmationRendezVous(strminwaitconfirm, strmaxwaitconfirm, ticketCodeTyped, resultrest.CodeRetour, AppContextParams.Ci, ref maxdelayinms);
+            messageconf = SharedInscriptionController.GetMessageConfirmationRendezVous(strminwaitconfirm, strmaxwaitconfirm, ticketCodeTyped, resultrest.CodeRetour, AppContextParams.Ci, out maxdelayinms);
 
             // A ticket is printed only when CodeRetour is 1, the printticketonok attribute parsed
             // to exactly 1, and the server returned a positive TicketID. Printing is

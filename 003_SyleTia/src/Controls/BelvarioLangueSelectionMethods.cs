@@ -59,7 +59,7 @@ internal partial class BelvarioLangueSelection : BelvarioScrollableElement
                 TimerRetryLoadLNG.IsEnabled = true;
                 TimerRetryLoadLNG.Start();
             }
-            _ = PlayerErrorHelper.SendError("BelvarioLangueSelection refreshContent ERROR ", e, null);
+            PlayerErrorHelper.SendError("BelvarioLangueSelection refreshContent ERROR ", e, null);
         }
     }
     #endregion

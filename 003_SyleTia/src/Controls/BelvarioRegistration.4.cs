@@ -709,7 +709,7 @@ public partial class BelvarioRegistration : BelvarioScrollableElement, IDisposab
             var data = await vitaleReader.ReadIdentificationAsync(
                 reader.Channel,
                 WPFCommon.ApplicationCancelTokenSource.Token,
-                diag: msg => PlayerErrorHelper.WriteLogInfo("[CCID-VITALE] " + msg)).ConfigureAwait(false);
+                log: msg => PlayerErrorHelper.WriteLogInfo("[CCID-VITALE] " + msg)).ConfigureAwait(false);
 
             return data;
         }

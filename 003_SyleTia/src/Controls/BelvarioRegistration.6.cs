@@ -22,7 +22,7 @@ namespace SyleTia.Controls;
 
 public partial class BelvarioRegistration : BelvarioScrollableElement, IDisposable
 {
-    private async Task PrintTicketAsync(DataRow dr, string Prenom, string Nom, string RefExterne, string DataToParseIfNeeded)
+    private async Task PrintTicketAsync(DataRow dr, string Nom, string Prenom, string RefExterne, string DataToParseIfNeeded = null)
     {
         // TryParse leaves idTache or restrictionType at 0 when the column is empty or not numeric,
         // and the request is still sent with that value.
@@ -119,7 +119,7 @@ public partial class BelvarioRegistration : BelvarioScrollableElement, IDisposab
                     {
                         if (!disallowPrint)
                         {
-                            await UsefullCommon.PrintUrl(url);
+                            await PrinterManager.LaunchPrintingProcessAsync(url);
                         }
                         else
                         {
@@ -172,6 +172,27 @@ public partial class BelvarioRegistration : BelvarioScrollableElement, IDisposab
             CompletionTime = DateTime.UtcNow
         });
         PlayerErrorHelper.SendError($"{nameof(BelvarioRegistration)}.{nameof(PrintTicketAsync)} (LorveRia.RestCaller.Inscription.Insert)  : ", new Exception("Serveur response is null or incorrect (IDInscription<=0)"));
+    }
+
+    /// <summary>
+    /// Message de succès de l'inscription dans la popup d'état : le texte InscriptionOK avec le
+    /// numéro de ticket en gras ({0}) et la tâche ({1}) ; l'attente est retirée.
+    /// </summary>
+    private void ShowInscriptionSuccess(string txtInscriptionOK, string libTache)
+    {
+        string message = string.Format(txtInscriptionOK ?? string.Empty, MessageToBold(LastNumTicket), libTache);
+        LblStateMsgPopUp.Text = message;
+        LbHeader.Text = message;
+        HideRemoveFAWaiter();
+    }
+
+    /// <summary>
+    /// Fin d'impression signalée sans imprimer (tâche sans impression) : le gestionnaire
+    /// d'impression lève PrintEndReach "No Print Asked" comme après un ticket imprimé.
+    /// </summary>
+    private Task SendPrintFinishedBachTellerNotification(string url)
+    {
+        return PrinterManager.LaunchPrintingProcessAsync(url, disallowPrint: true);
     }
 }
 

@@ -470,7 +470,7 @@ namespace SyleTia.Controls
                                 // Add throws if two TextBoxes share a FieldName and both are
                                 // missing. Only the invalid-phone branch checks for an existing
                                 // key first.
-                                result.Annomalies.Add(prompt.FieldName, $"{prompt.GetDefaultLbl(AppContextParams.Ci)} {global::SyleTia.Resources.Resources.Requis}");
+                                result.Annomalies.Add(prompt.FieldName, $"{prompt.GetDefaultLbl(AppContextParams.Ci)} {SyleTia.Resources.Resources.Requis}");
                                 result.WrongInput.Add(prompt.FieldName, textBox.Name);
                             }
                             if (fieldRules.InvalidPhone)
@@ -479,7 +479,7 @@ namespace SyleTia.Controls
                                 // message is not added on top.
                                 if (!result.Annomalies.TryGetValue(prompt.FieldName, out _))
                                 {
-                                    result.Annomalies.Add(prompt.FieldName, $"{prompt.GetDefaultLbl(AppContextParams.Ci)} {global::SyleTia.Resources.Resources.Invalide}");
+                                    result.Annomalies.Add(prompt.FieldName, $"{prompt.GetDefaultLbl(AppContextParams.Ci)} {SyleTia.Resources.Resources.Invalide}");
                                 }
                                 if (!result.WrongInput.TryGetValue(prompt.FieldName, out _))
                                 {
@@ -524,7 +524,7 @@ namespace SyleTia.Controls
                         // reported an anomaly.
                         if (groupPrompt.Required && result_vitale_beneficiaire == null)
                         {
-                            result.Annomalies.Add(groupPrompt.FieldName, $"{groupPrompt.GetDefaultLbl(AppContextParams.Ci)} {global::SyleTia.Resources.Resources.Requis}");
+                            result.Annomalies.Add(groupPrompt.FieldName, $"{groupPrompt.GetDefaultLbl(AppContextParams.Ci)} {SyleTia.Resources.Resources.Requis}");
                             result.WrongInput.Add(groupPrompt.FieldName, combo.Name);
                         }
                         // The indexer overwrites any typed value with the same key. JSON "null" is

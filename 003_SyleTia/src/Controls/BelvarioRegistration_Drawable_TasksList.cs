@@ -1,5 +1,6 @@
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Media;
 using LorsaRo.Extensions;
@@ -283,7 +284,7 @@ namespace SyleTia.Controls
 
         public BelvarioRegistration(System.Collections.Generic.Dictionary<string, string> canvas_style, System.Collections.Generic.Dictionary<string, string> attributes, string id) : base(canvas_style, attributes, id)
         {
-            Classes.Printer.PrinterPaperDetector.DetectAndUpdateIfNeededAsync();
+            SyleTia.Classes.Printer.PrinterPaperDetector.DetectAndUpdateIfNeededAsync();
         }
 
         private void InitSetUpRegsitration()
@@ -442,7 +443,7 @@ namespace SyleTia.Controls
         {
             try
             {
-                LorsaRo.Enums.Printer.PrinterStatus statusResult = await Classes.Printer.AKPrinterManagement.GetPrinterStatusAsync();
+                LorsaRo.Enums.Printer.PrinterStatus statusResult = await SyleTia.Classes.Printer.AKPrinterManagement.GetPrinterStatusAsync();
 
                 // The server is contacted only when the status differs from the last one sent. A
                 // paper-out error, a missing printer and an offline printer are never reported and
@@ -539,7 +540,7 @@ namespace SyleTia.Controls
 
             // The image is decoded to TaskBtnImgDecodeHeight pixels high, and a null result means
             // the decode failed.
-            return await Classes.Controller.ImageController.BipmapImageFactory(
+            return await SyleTia.Classes.Controller.ImageController.BipmapImageFactory(
                 new Uri(sourcePath, UriKind.Absolute), "", -1, TaskBtnImgDecodeHeight, true).ConfigureAwait(false);
         }
 

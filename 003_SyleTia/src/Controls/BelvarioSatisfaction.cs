@@ -608,12 +608,12 @@ namespace SyleTia.Controls
             double overlap = anchorBottom.Value.Y + KeyboardGapDip - occluded.Top;
             if (overlap > 0)
             {
-                Point? origin = TranslatePoint(new Point(0, 0), topLevel);
+                Point? origin = this.TranslatePoint(new Point(0, 0), topLevel);
                 // Measures how 100 local units map into top-level coordinates, so an ancestor
                 // scale is undone: with a 0.5 scale, 100 local units span 50 dip and a 40 dip
                 // overlap becomes an 80 unit shift. The scale stays 1.0 if either point can't be
                 // translated or the mapping isn't increasing.
-                Point? unit = TranslatePoint(new Point(0, 100), topLevel);
+                Point? unit = this.TranslatePoint(new Point(0, 100), topLevel);
                 double scale = 1.0;
                 if (origin.HasValue && unit.HasValue && unit.Value.Y > origin.Value.Y)
                 {

@@ -3,6 +3,7 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using Avalonia.Data.Converters;
+using LorveRia.EnumToCommonResx;
 using LorsaRo.Enums.Guichet;
 using SyleTia.Classes;
 

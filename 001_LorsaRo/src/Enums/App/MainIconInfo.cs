@@ -9,6 +9,11 @@ namespace LorsaRo.Enums.App
         Downloading,
         NetworkFailure,
         NoContent,
-        Loading
+        Loading,
+        // Upper-case names the main view uses for the same states.
+        NONE = None,
+        DOWNLOADING = Downloading,
+        NO_NETWORK = NetworkFailure,
+        NOCONTENT = NoContent
     }
 }

@@ -7,6 +7,10 @@ namespace LorsaRo.Enums.Monitor
 		/// </summary>
 		ON = -1, 
 		OFF = 2,
-		STANDBY = 1 
+		STANDBY = 1,
+		// Names the power code uses for the same SC_MONITORPOWER values.
+		NotSpecified = ON,
+		Standby = STANDBY,
+		FullOff = OFF
 	}
 }

@@ -53,7 +53,16 @@ namespace LorsaRo.Enums.Printer
         /// <summary>PRINTER_STATUS_WARMING_UP - L'imprimante est en cours de démarrage </summary>
         PRINTER_STATUS_WARMING_UP = 65536,
         /// <summary>L'état de l'imprimante est correct </summary>
-        PRINTER_STATUS_OK = 0
+        PRINTER_STATUS_OK = 0,
+        /// <summary>L'état de l'imprimante ne peut pas être lu (pas de spooler, pas d'imprimante par défaut)</summary>
+        Unknown = PRINTER_STATUS_NOT_AVAILABLE,
+        Unkonwn = Unknown,
+        /// <summary>Plus de papier</summary>
+        PaperOutError = PRINTER_STATUS_PAPER_OUT,
+        /// <summary>Hors ligne</summary>
+        Offline = PRINTER_STATUS_OFFLINE,
+        /// <summary>Aucune imprimante trouvée (bit hors des états du spooler)</summary>
+        PrinterNotDetected = 1073741824
     }
 
 }

@@ -20,6 +20,27 @@ namespace LorsaRo.Enums.RustDesk
         ReadOnly = 3,
 
         /// <summary>Accès complet autorisé.</summary>
-        Full = 4
+        Full = 4,
+
+        /// <summary>Même valeur que <see cref="Denied"/>.</summary>
+        Deny = Denied,
+
+        /// <summary>Accès privé : contrôle autorisé, mot de passe propre au poste.</summary>
+        Private = 5,
+
+        /// <summary>Invité : relais arrêté.</summary>
+        Guest = 6,
+
+        /// <summary>Session sans fenêtre de confirmation.</summary>
+        SessionSF = 7,
+
+        /// <summary>Session standard, acceptée sur le poste.</summary>
+        Standard = 8,
+
+        /// <summary>Assistance technicien, observation.</summary>
+        TechnicianSupport = 9,
+
+        /// <summary>Assistance avec prise de contrôle (service d'accessibilité requis).</summary>
+        SupportActive = 10
     }
 }

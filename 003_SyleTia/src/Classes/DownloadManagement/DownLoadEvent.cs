@@ -24,7 +24,7 @@ public class DownLoadEvent
     {
         try
         {
-            if (e == DownloadEvents.Completed)
+            if (e == DownloadEvents.DownloadSuccess)
             {
                 // Nothing is overwritten: an existing final file is kept and the temporary file is
                 // left in place.
@@ -62,7 +62,7 @@ public class DownLoadEvent
             #region zone de gestion de status des téléchargements
             try
             {
-                if (e == DownloadEvents.Completed)
+                if (e == DownloadEvents.DownloadSuccess)
                 {
                     if (isbackground)
                     {

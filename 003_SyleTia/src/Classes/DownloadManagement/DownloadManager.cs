@@ -86,7 +86,7 @@ public static class DownloadManager
         };
 
 
-        var screens = await RestCaller.Inscription.GetPublicScreenList(AppContextParams.ServerRoot, param);
+        var screens = await LorveRia.RestCaller.Inscription.GetPublicScreenList(AppContextParams.ServerRoot, param);
         if (screens == null || !screens.Any())
         {
             return;
@@ -122,7 +122,7 @@ public static class DownloadManager
 
             if (someGuids != null && someGuids.Any())
             {
-                var pllist = await RestCaller.Inscription.GetMediaElementList(
+                var pllist = await LorveRia.RestCaller.Inscription.GetMediaElementList(
                     AppContextParams.ServerRoot,
                     new GetMediaElementListParam()
                     {
@@ -1045,7 +1045,7 @@ public static class DownloadManager
             var hadIllegalChars = false;
             // Names are capped at 230 characters. Any illegal character rejects the clip rather
             // than saving it under an altered name.
-            var finalDest = Path.Combine(baseVoicesfolder, FileFolderController.CleanFileName(fileName + ".wav", ref hadIllegalChars, 230));
+            var finalDest = Path.Combine(baseVoicesfolder, FileFolderController.CleanFileName(fileName + ".wav", out hadIllegalChars, 230));
             if (!PathIsValid(finalDest) || hadIllegalChars)
             {
                 return null;

@@ -365,7 +365,7 @@ public static class UIExtension
     /// <typeparam name="T">Type d'elem.</typeparam>
     /// <param name="parent">Parent.</param>
     /// <param name="childName">Child name.</param>
-    public static T FindChildByName<T>(AvaloniaObject parent, string childName) where T : AvaloniaObject
+    public static T FindChildByName<T>(this AvaloniaObject parent, string childName) where T : AvaloniaObject
     {
         if (parent is null || string.IsNullOrEmpty(childName))
         {
@@ -390,7 +390,7 @@ public static class UIExtension
     }
 
     /// <summary>Retourne tous les descendants visuels d'un type donne.</summary>
-    public static IEnumerable<T> FindVisualChildren<T>(AvaloniaObject depObj) where T : AvaloniaObject
+    public static IEnumerable<T> FindVisualChildren<T>(this AvaloniaObject depObj) where T : AvaloniaObject
     {
         return depObj is not null ? FindChildren<T>(depObj) ?? Enumerable.Empty<T>() : Enumerable.Empty<T>();
     }

@@ -59,7 +59,7 @@ namespace SyleTia.Classes.Helper
         /// <summary>URL de l’impression du ticket client pour une inscription. Le
         /// <paramref name="senderElmtEncoded"/> est déjà encodé par l’appelant ; <c>widthmm</c> est ajouté
         /// quand <c>PrinterModeDocument</c> est off (largeur rouleau bornée à [48..80], 72 par défaut).</summary>
-        public static string BuildPrintTicketUrl(long idInscription, string senderElmtEncoded)
+        public static string BuildPrintTicketUrl(this long idInscription, string senderElmtEncoded)
         {
             // ServerRoot is expected to end with a separator, since the page name is appended
             // directly.
@@ -159,7 +159,7 @@ namespace SyleTia.Classes.Helper
         /// Envoi vote satisfaction au serveur.
         /// Endpoint : POST /api/InscriptionQualification/InsertInscription
         /// </summary>
-        public static async Task SendSatisfactionVoteAsync(float note, string? comment, long? idInscription)
+        public static async Task SendSatisfactionVoteAsync(float note, string? comment, long? idInscription = null)
         {
             try
             {

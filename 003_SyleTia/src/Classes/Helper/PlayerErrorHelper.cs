@@ -64,7 +64,7 @@ public static class PlayerErrorHelper
     /// dropped without any mail. A failure to send is only written to the log, so callers never see
     /// an exception from this method.
     /// </summary>
-    public static void SendError(string comment, Exception exception, string? title = null)
+    public static void SendError(string comment, Exception exception = null, string? title = null)
     {
         // Titre du mail d'erreur : renseigné avec l'identité du player uniquement si l'appelant ne l'a pas fourni.
         try
@@ -135,17 +135,17 @@ public static class PlayerErrorHelper
 
     public static void WriteLogError(Exception exception, string comment)
     {
-        TracerLog.WriteLogError(exception: exception, comment);
+        TracerLog.WriteLogError(exception, comment);
     }
 
-    public static void WriteLogError(string comment, Exception exception)
+    public static void WriteLogError(string comment, Exception exception = null)
     {
-        TracerLog.WriteLogError(exception: exception, comment);
+        TracerLog.WriteLogError(exception, comment);
     }
 
     public static void WriteLogError(Exception exception)
     {
-        TracerLog.WriteLogError(exception: exception);
+        TracerLog.WriteLogError(exception);
     }
 
     public static void WriteLogInfo(string comment)

@@ -35,8 +35,8 @@ namespace SyleTia.Classes.Helper
             PlayerErrorHelper.WriteLogInfo(new string(' ', depth) + $"{obj}" + " type:" + (obj != null ? $"{obj.GetType()} - name :{objectType}" : "null object"));
             // The child list is enumerated again on every pass and for every index, so the cost
             // grows with the square of the child count at each level.
-            for (int i = 0; i < VisualExtensions.GetVisualChildren(obj as Visual).Count<Avalonia.Visual>(); ++i)
-                TreeHelper.PrintVisualTree(depth + 1, VisualExtensions.GetVisualChildren(obj as Visual).ToList()[i]);
+            for (int i = 0; i < Avalonia.VisualTree.VisualExtensions.GetVisualChildren(obj as Visual).Count<Avalonia.Visual>(); ++i)
+                TreeHelper.PrintVisualTree(depth + 1, Avalonia.VisualTree.VisualExtensions.GetVisualChildren(obj as Visual).ToList()[i]);
 
         }
         

@@ -11,7 +11,6 @@ using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Threading;
-using AlriTorPlatformLibrary;
 using SyleTia.Classes.Platform.Overlay;
 
 namespace SyleTia.Classes.Helper
@@ -645,7 +644,7 @@ namespace SyleTia.Classes.Helper
                 }
 
                 // [#74] Idempotence: the config is already displayed, no-op.
-                if (mv.BelvarioOverlay.ContenuAffiche is Classes.Platform.Overlay.ConfigViewNext)
+                if (mv.BelvarioOverlay.ContenuAffiche is ConfigViewNext)
                 {
                     PlayerErrorHelper.WriteLogInfo(
                         "WindowHelper.OpenConfigWindow — Config déjà ouverte, no-op");

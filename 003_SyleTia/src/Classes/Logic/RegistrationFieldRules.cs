@@ -1,6 +1,7 @@
 using LorveRia.Extensions;
 using LorsaRo.DTO.Inscription;
 using LorsaRo.Enums;
+using LorsaRo.Extensions;
 
 namespace SyleTia.Classes.Logic
 {

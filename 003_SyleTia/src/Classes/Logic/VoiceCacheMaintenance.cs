@@ -54,7 +54,7 @@ namespace SyleTia.Classes.Logic
                     try
                     {
                         var outcome = await governor.CheckAsync(CancellationToken.None).ConfigureAwait(false);
-                        if (outcome == VoiceCacheOutcome.SignatureChanged || outcome == VoiceCacheOutcome.FirstSeen)
+                        if (outcome == VoiceCacheOutcome.Purged || outcome == VoiceCacheOutcome.Adopted)
                             PlayerErrorHelper.WriteLogInfo($"[VOICE-SIG] {lng} : {outcome}, {governor.LastPurgedCount} .wav purge(s), signature={governor.CurrentState}");
                     }
                     catch (Exception gex)

@@ -345,7 +345,7 @@ namespace SyleTia.Classes.PlayerConfig
             Properties.Settings.Default.Upgrade();
             Properties.Settings.Default.Reload();
 
-            string xmlFileLocation = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath;
+            string xmlFileLocation = System.Configuration.ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath;
 
             PlayerErrorHelper.WriteLogInfo("SettingsManager.TryMigrate xmlSettingsFile " + xmlFileLocation);
 

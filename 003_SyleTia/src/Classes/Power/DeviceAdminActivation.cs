@@ -10,6 +10,10 @@ namespace SyleTia.Classes.Power
     {
         /// <summary>La fenêtre d'activation a bien été ouverte.</summary>
         Opened,
+        /// <summary>Même valeur que <see cref="Opened"/> : la demande est affichée.</summary>
+        Shown = Opened,
+        /// <summary>La demande a été lancée mais le système a pu la masquer.</summary>
+        MaybeHidden,
         /// <summary>L'ouverture a échoué ou n'est pas disponible.</summary>
         Unavailable
     }

@@ -335,7 +335,7 @@ namespace SyleTia.Classes.Realtime
         }
 
 
-        private async Task SignalRRefresh(long ticketID, DevicesMessage m)
+        internal async Task SignalRRefresh(long ticketID, DevicesMessage m)
         {
             try
             {

@@ -93,7 +93,7 @@ internal static class WindowsStartupPrewarmer
         WebView2Adapter? wv = null;
         try
         {
-            wv = new WebView2Adapter("__prewarm_webview", transparentBackground: true)
+            wv = new WebView2Adapter("__prewarm_webview")
             {
                 Width = 8,
                 Height = 8

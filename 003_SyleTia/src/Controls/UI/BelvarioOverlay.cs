@@ -255,6 +255,16 @@ namespace SyleTia.Controls.UI
         }
 
         /// <summary>
+        /// Masque l'overlay seulement si <paramref name="contenu"/> est le contenu affiché : un
+        /// overlay qui l'a remplacé entre-temps reste ouvert.
+        /// </summary>
+        public void Hide(Control contenu)
+        {
+            if (EstAffiche(contenu))
+                Hide();
+        }
+
+        /// <summary>
         /// Ferme l'overlay s'il est encore affiché <b>et</b> n'est pas marqué
         /// <see cref="BelvarioOverlayOptions.SurvitAuChangementDEcran"/> — filet
         /// contre les overlays restés ouverts au démontage d'un écran.

@@ -42,7 +42,7 @@ public partial class FloatingTouchScreenKeyboard : Popup
 
         // With no constraint adjustment the positioner does not flip or slide the popup, so the
         // offsets set while dragging are applied as given.
-        PlacementConstraintAdjustment = PopupPositioning.PopupPositionerConstraintAdjustment.None;
+        PlacementConstraintAdjustment = Avalonia.Controls.Primitives.PopupPositioning.PopupPositionerConstraintAdjustment.None;
 
         BuildLayout();
         // _currentMode is still empty here, so this first call always builds the letter keyboard

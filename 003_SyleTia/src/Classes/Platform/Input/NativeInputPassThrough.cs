@@ -102,7 +102,11 @@ namespace SyleTia.Classes.Platform.Input
         {
             NotFound = 0,
             AlreadyDone = 1,
-            Applied = 2
+            Applied = 2,
+            // Names the desktop implementation returns for the same outcomes.
+            Pending = NotFound,
+            AlreadyDisabled = AlreadyDone,
+            Disabled = Applied
         }
     }
 }

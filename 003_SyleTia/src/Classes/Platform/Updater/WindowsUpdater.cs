@@ -74,7 +74,7 @@ public sealed class WindowsUpdater : IUpdater
 
             await SquirrelHelper.DoAsyncUpdate(
                 onProgress: p => ProgressChanged?.Invoke(p),
-                isSilent: false
+                doRestart: false
             ).ConfigureAwait(false);
 
             return true;

@@ -65,7 +65,7 @@ public sealed class WebViewHtml2CanvasRenderer : IHtmlToImageRenderer
     private static async Task<byte[]?> RenderOnUiAsync(string url, int targetWidthDots, CancellationToken ct)
     {
         var tNav = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
-        var wv = new WebView2Adapter("ticketLocalRender", showBrowserWindow: true);
+        var wv = new WebView2Adapter("ticketLocalRender");
         void OnNav(object? s, WebBrowserNavigationEventArgs e) => tNav.TrySetResult(e.IsSuccess);
         wv.NavigationCompleted += OnNav;
         var host = new Window
