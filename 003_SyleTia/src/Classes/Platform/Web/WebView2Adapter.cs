@@ -40,12 +40,6 @@ namespace SyleTia.Classes.Platform.Web
         private readonly NativeWebView _nwv;
         private bool _isReady;
         private bool _disposed;
-
-        /// <summary>
-        /// Keeps the browser in its own native window: offscreen composition is not requested for
-        /// this view, whatever the WebViewOffscreenComposition flag says.
-        /// </summary>
-        private readonly bool _showBrowserWindow;
         private string? _pendingUrl;
         private string? _pendingHtml;
 
@@ -112,17 +106,11 @@ namespace SyleTia.Classes.Platform.Web
         /// </summary>
         private readonly Stopwatch _creationStopwatch = Stopwatch.StartNew();
 
-        public WebView2Adapter(string name, bool focusable = true, bool showBrowserWindow = false, bool transparentBackground = false)
+        public WebView2Adapter(string name, bool focusable = true)
         {
             Name = name;
-            _showBrowserWindow = showBrowserWindow;
 
             _nwv = new NativeWebView { Focusable = focusable };
-            // A transparent view shows what lies behind it until the page paints.
-            if (transparentBackground)
-            {
-                _nwv.Background = Avalonia.Media.Brushes.Transparent;
-            }
 
             Content = _nwv;
 
@@ -225,7 +213,7 @@ namespace SyleTia.Classes.Platform.Web
                         winArgs.BrowserExecutableFolder = edgeFolder;
                     }
 
-                    if (AppContextParams.WebViewOffscreenCompositionEnabled && !_showBrowserWindow)
+                    if (AppContextParams.WebViewOffscreenCompositionEnabled)
                     {
                         winArgs.ExperimentalOffscreen = true;
 

@@ -1,0 +1,67 @@
+using System.Net;
+using System.Net.Sockets;
+using SkiaSharp;
+using SyleTia.Classes.Printer;
+
+namespace SyleTia.Tests;
+
+public class PrintingTests
+{
+    /// <summary>A PNG of width×8 pixels, black on its left half, white on its right half.</summary>
+    private static byte[] HalfBlackPng(int width)
+    {
+        using var bitmap = new SKBitmap(width, 8);
+        using (var canvas = new SKCanvas(bitmap))
+        {
+            canvas.Clear(SKColors.White);
+            canvas.DrawRect(0, 0, width / 2, 8, new SKPaint { Color = SKColors.Black });
+        }
+        return bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray();
+    }
+
+    [Fact]
+    public async Task TicketPng_ReachesTheNetworkPrinter_AsEscPosRaster()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        Task<byte[]> received = Task.Run(async () =>
+        {
+            using TcpClient client = await listener.AcceptTcpClientAsync();
+            using var ms = new MemoryStream();
+            await client.GetStream().CopyToAsync(ms);
+            return ms.ToArray();
+        });
+        TestSetup.UseSettings("http://127.0.0.1:1/", s =>
+        {
+            s.PrinterTransport = "Tcp";
+            s.PrinterTarget = "127.0.0.1:" + port;
+            s.PrinterPaperWidthMm = 80;
+        });
+        var manager = new PrintFromBrowserManager { Mindelayinsecondes = 0 };
+        var end = new TaskCompletionSource<PrintFromBrowserArgs>();
+        manager.PrintEndReach += (_, e) => end.TrySetResult(e);
+
+        await manager.PrintImageBytesAsync(HalfBlackPng(576));
+
+        Assert.True((await end.Task).IsOk);
+        byte[] bytes = await received.WaitAsync(TimeSpan.FromSeconds(10));
+        listener.Stop();
+        Assert.Equal(new byte[] { 0x1B, 0x40 }, bytes[..2]);
+        int header = IndexOf(bytes, new byte[] { 0x1D, 0x76, 0x30, 0x00 });
+        Assert.True(header > 0, "no GS v 0 raster block");
+        int bytesPerRow = bytes[header + 4] | bytes[header + 5] << 8;
+        Assert.Equal(576 / 8, bytesPerRow);
+        byte[] firstRow = bytes[(header + 8)..(header + 8 + bytesPerRow)];
+        Assert.All(firstRow[..(bytesPerRow / 2)], b => Assert.Equal(0xFF, b));
+        Assert.All(firstRow[(bytesPerRow / 2)..], b => Assert.Equal(0x00, b));
+    }
+
+    private static int IndexOf(byte[] data, byte[] pattern)
+    {
+        for (int i = 0; i + pattern.Length <= data.Length; i++)
+            if (data.AsSpan(i, pattern.Length).SequenceEqual(pattern))
+                return i;
+        return -1;
+    }
+}

@@ -1,0 +1,41 @@
+using Avalonia;
+using Avalonia.Headless;
+using Avalonia.Themes.Fluent;
+using LorsaRo.Models.Shared;
+using SyleTia.Classes.Helper;
+
+// The player keeps its settings and contexts in static members: tests run one after the other.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SyleTia.Tests;
+
+/// <summary>Headless Avalonia for the tests that build controls, and the player's settings they read.</summary>
+public static class TestSetup
+{
+    public class TestApp : Application
+    {
+        public override void Initialize() => Styles.Add(new FluentTheme());
+    }
+
+    private static HeadlessUnitTestSession _session;
+
+    /// <summary>Runs <paramref name="action"/> on the UI thread of a headless application.</summary>
+    public static Task<T> OnUi<T>(Func<T> action)
+    {
+        _session ??= HeadlessUnitTestSession.StartNew(typeof(TestApp));
+        return _session.Dispatch(action, CancellationToken.None);
+    }
+
+    /// <summary>Fresh player settings pointing at <paramref name="serverRoot"/>, with the data folder in a temporary folder.</summary>
+    public static SELNONORAppSettings UseSettings(string serverRoot, Action<SELNONORAppSettings> change = null)
+    {
+        var settings = new SELNONORAppSettings
+        {
+            serverRoot = serverRoot,
+            dataLocation = Directory.CreateTempSubdirectory("syletia-tests").FullName,
+        };
+        change?.Invoke(settings);
+        SettingsHelper.AppSettings = settings;
+        return settings;
+    }
+}
