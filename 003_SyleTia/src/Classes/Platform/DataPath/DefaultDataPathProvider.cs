@@ -26,7 +26,7 @@ namespace SyleTia.Classes.Platform.DataPath
             // On Windows the folder is shared by all users; elsewhere it is per user.
             var folder = Environment.GetFolderPath(RuntimeInformation.IsOSPlatform(OSPlatform.Windows)
                 ? Environment.SpecialFolder.CommonApplicationData
-                : Environment.SpecialFolder.LocalApplicationData);
+                : Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
 
             if (string.IsNullOrEmpty(folder))
             {
