@@ -973,7 +973,8 @@ namespace SyleTia
                     string htmlStream = FileFolderController.ReadFile(localFilePathJson);
 
                     // This path is taken only when screen.json is absent. The read result becomes
-                    // the content of the reply object.
+                    // the content of the reply object, made when the server gave none.
+                    aux1 ??= new ContentToDisplay();
                     aux1.Content = htmlStream;
 
                 }

@@ -26,6 +26,13 @@ public static class TestSetup
         return _session.Dispatch(action, CancellationToken.None);
     }
 
+    /// <summary>Runs the asynchronous <paramref name="action"/> on the UI thread of a headless application.</summary>
+    public static Task<T> OnUiAsync<T>(Func<Task<T>> action)
+    {
+        _session ??= HeadlessUnitTestSession.StartNew(typeof(TestApp));
+        return _session.Dispatch(action, CancellationToken.None);
+    }
+
     /// <summary>Fresh player settings pointing at <paramref name="serverRoot"/>, with the data folder in a temporary folder.</summary>
     public static SELNONORAppSettings UseSettings(string serverRoot, Action<SELNONORAppSettings> change = null)
     {
