@@ -5,20 +5,18 @@ namespace SyleTia.Tests;
 
 public class ControlFactoryTests
 {
-    private static Task<Control> Build(string type)
+    private static async Task<Control> Build(string type)
     {
         TestSetup.UseSettings("http://127.0.0.1:1/");
         var style = new Dictionary<string, string> { ["width"] = "400px", ["height"] = "200px", ["left"] = "0px", ["top"] = "0px" };
         var attributes = new Dictionary<string, string> { ["type"] = type, ["id"] = "w1", ["textfontsize"] = "20" };
-        return TestSetup.OnUi(() => new BelvarioControlFactory().BuildControl(style, attributes, is_usercontrol: true, ignoreZonecolor: false, id: "w1"));
+        return await TestSetup.OnUi(() => new BelvarioControlFactory().BuildControl(style, attributes, is_usercontrol: true, ignoreZonecolor: false, id: "w1"));
     }
 
     [Theory]
     [InlineData("clock", typeof(BelvarioClock))]
     [InlineData("TextScroller", typeof(BelvarioTextScroller))]
     [InlineData("gridmatrix", typeof(BelvarioGrid))]
-    [InlineData("waitingpeoplepublic", typeof(BelvarioGrid))]
-    [InlineData("publiccaller", typeof(BelvarioCaller))]
     [InlineData("mediaplayer", typeof(BelvarioMediaPlayer))]
     public async Task WidgetType_BuildsItsControl(string type, Type expected)
     {

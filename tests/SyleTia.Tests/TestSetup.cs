@@ -14,7 +14,16 @@ public static class TestSetup
 {
     public class TestApp : Application
     {
+        // Skia draws text as in the player, so the player's font collection serves every face.
+        public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<TestApp>()
+            .UseSkia()
+            .UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false });
+
         public override void Initialize() => Styles.Add(new FluentTheme());
+
+        // As the player's start does: its font pack registered before the first render.
+        public override void OnFrameworkInitializationCompleted() =>
+            PlayerFontLoader.RegisterLocalPackAtBoot(PlayerFontLoader.LocalConfigDataRoot(), 0);
     }
 
     private static HeadlessUnitTestSession _session;
