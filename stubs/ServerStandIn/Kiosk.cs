@@ -330,7 +330,7 @@ public static class Kiosk
 
         // WAV of the text spoken by espeak-ng with the account's voice settings ("Voice": {...});
         // signature=true adds the voiceSignature header (a hash of those settings).
-        app.MapGet("/httphandlers/HandlerAudio.ashx", async (HttpContext ctx, string? TextToSpeak, string? VoiceLNG, int IDCompte, bool? signature, bool? TrimFile) =>
+        app.MapGet("/httphandlers/HandlerAudio.ashx", async (HttpContext ctx, string? TextToSpeak, string? VoiceLNG, int IDCompte, bool? signature) =>
         {
             var voice = AccountOf(IDCompte)?["Voice"] as JsonObject ?? new JsonObject();
             string lng = (VoiceLNG ?? "FR").ToLowerInvariant();

@@ -260,6 +260,8 @@ app.MapPost("/apinos/kiosk/DeviceRequestResponse", (JsonObject response) =>
 app.MapPost("/api/Device/RegisterRustDesk", (JsonObject registration) =>
 {
     string immat = Json.Immat(registration.S("ImmatDevice"));
+    // The remote-access password is not kept.
+    if (registration.ContainsKey("RustDeskPassword")) registration["RustDeskPassword"] = "***";
     data.Save($"received/rustdesk/{(immat.Length > 0 ? immat : "unknown")}.json", registration);
     return Results.Ok(true);
 });
