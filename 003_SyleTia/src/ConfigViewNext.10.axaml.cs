@@ -65,6 +65,10 @@ public partial class ConfigViewNext : UserControl, IMessageBoxHost
             SettingsHelper.AppSettings.LibelleDevice = retour.LibelleMateriel;
             SettingsHelper.AppSettings.IDSite = retour.IDSite;
             SettingsHelper.AppSettings.IDCompte = retour.IDCompte;
+            // The server's device number is kept as PlayerApiHelper.SaveBaseInfo keeps it: only a
+            // positive one.
+            if (retour.IDDevice > 0)
+                SettingsHelper.AppSettings.DeviceID = retour.IDDevice;
             // Account type and update URL are only overwritten when the server sends a positive
             // type, so a zero keeps the previous values.
             if (retour.TypeCompte > 0)

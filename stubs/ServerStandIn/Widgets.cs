@@ -5,6 +5,7 @@ using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Linq;
+using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.WebUtilities;
 
 namespace ServerStandIn;
@@ -135,7 +136,29 @@ public static class Widgets
         app.MapGet("/api/Fonts/file", (int compte, string? f) => FontFile(compte, f));
         app.MapGet("/httphandlers/HandlerFonts.ashx", (string? @do, int compte, string? f) =>
             @do == "list" ? FontList(compte) : @do == "file" ? FontFile(compte, f) : Results.BadRequest());
+
+        // ECB daily reference rates (the "devises" widget), for a player whose proxy setting
+        // points here: only a proxy request (absolute URI in the request line) for the ECB host,
+        // answered in the ECB's XML shape from rates.json ({"Date", "Rates": {"USD": 1.0842, ...}}).
+        app.MapGet("/stats/eurofxref/eurofxref-daily.xml", (HttpContext ctx) =>
+        {
+            string raw = ctx.Features.Get<IHttpRequestFeature>()?.RawTarget ?? string.Empty;
+            if (!raw.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || !string.Equals(ctx.Request.Host.Host, EcbHost, StringComparison.OrdinalIgnoreCase))
+                return Results.NotFound();
+            var file = data.Object("rates.json");
+            var rates = file["Rates"] as JsonObject ?? new JsonObject();
+            XNamespace gesmes = "http://www.gesmes.org/xml/2002-08-01", ns = "http://www.ecb.int/vocabulary/2002-08-01/eurofxref";
+            var day = new XElement(ns + "Cube", new XAttribute("time", file.S("Date") ?? DateTime.UtcNow.ToString("yyyy-MM-dd", inv)));
+            foreach (var rate in rates)
+                day.Add(new XElement(ns + "Cube", new XAttribute("currency", rate.Key), new XAttribute("rate", rates.D(rate.Key).ToString(inv))));
+            return Xml(new XElement(gesmes + "Envelope", new XAttribute(XNamespace.Xmlns + "gesmes", gesmes), new XAttribute("xmlns", ns.NamespaceName),
+                new XElement(gesmes + "subject", "Reference rates"), new XElement(gesmes + "Sender", new XElement(gesmes + "name", "European Central Bank")),
+                new XElement(ns + "Cube", day)));
+        });
     }
+
+    /// <summary>Host of the ECB rates feed the player's Devises widget reads (plain http).</summary>
+    public const string EcbHost = "www.ecb.europa.eu";
 
     /// <summary>A plain name: letters, digits, '.', '_' and '-', no path.</summary>
     public static bool Safe(string? name) => !string.IsNullOrEmpty(name) && Regex.IsMatch(name, @"^[\w][\w.\- ]*$") && !name.Contains("..");

@@ -11,11 +11,17 @@ namespace SyleTia.Tests;
 public sealed class LoopbackServer : IDisposable
 {
     private readonly HttpListener _listener = new();
-    private readonly Func<HttpListenerRequest, string, (int Status, string Body)> _answer;
+    private readonly Func<HttpListenerRequest, string, HttpListenerResponse, (int Status, byte[] Body)> _answer;
     public List<(string Path, string Body)> Received { get; } = new();
     public string Root { get; }
 
     public LoopbackServer(Func<HttpListenerRequest, string, (int Status, string Body)> answer)
+        : this((req, body, _) => { var (status, reply) = answer(req, body); return (status, Encoding.UTF8.GetBytes(reply ?? string.Empty)); })
+    {
+    }
+
+    /// <summary>A server answering with bytes; the function may set response headers (a HEAD answer sends no body).</summary>
+    public LoopbackServer(Func<HttpListenerRequest, string, HttpListenerResponse, (int Status, byte[] Body)> answer)
     {
         _answer = answer;
         var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -37,11 +43,12 @@ public sealed class LoopbackServer : IDisposable
             catch (Exception) { return; }
             string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
             lock (Received) Received.Add((ctx.Request.Url.PathAndQuery, body));
-            var (status, reply) = _answer(ctx.Request, body);
-            byte[] bytes = Encoding.UTF8.GetBytes(reply ?? string.Empty);
-            ctx.Response.StatusCode = status;
             ctx.Response.ContentType = "application/json";
-            await ctx.Response.OutputStream.WriteAsync(bytes);
+            var (status, bytes) = _answer(ctx.Request, body, ctx.Response);
+            ctx.Response.StatusCode = status;
+            ctx.Response.ContentLength64 = bytes.Length;
+            if (ctx.Request.HttpMethod != "HEAD")
+                await ctx.Response.OutputStream.WriteAsync(bytes);
             ctx.Response.Close();
         }
     }

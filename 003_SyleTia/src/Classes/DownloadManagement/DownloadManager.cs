@@ -236,18 +236,18 @@ public static class DownloadManager
                 // instead of sending another HEAD request for the same url.
                 // Key = localpath, the same key CheckUpdateAsync reads back.
                 UseFullItems.GetCacheObject().Add(localpath, "true", DateTimeOffset.Now.AddSeconds(10200));
+                // Only the first DB row for this path is reused. When there is none, a fresh "En
+                // cours" row is inserted. It is written before the transfer starts, so that a
+                // transfer finishing at once still finds the row its completion callback updates.
+                await InsertOrUpdateAfterDownloadstart(localpath, dsDownload.Count > 0 ? dsDownload[0] : null, lastModif, fileSize, mediaTitle);
+
                 var webClient = new Downloader();
-                // The download is started fire-and-forget. The DB row below is written while the
-                // transfer runs, and the completion callback is what later finalises the state and
-                // frees the thread slot.
+                // The download is started fire-and-forget. The completion callback is what later
+                // finalises the state and frees the thread slot.
                 _ = webClient.DownloadFileAsync(
                     siteUri,
                     localpath.ToFullPath(),
                     (sender, e) => { new DownLoadEvent().DownloadFileCompleted(sender, e, localpath, isBackground, serverpath, objectToUpdate); });
-
-                // Only the first DB row for this path is reused. When there is none, a fresh "En
-                // cours" row is inserted.
-                await InsertOrUpdateAfterDownloadstart(localpath, dsDownload.Count > 0 ? dsDownload[0] : null, lastModif, fileSize, mediaTitle);
             }
         }
     }

@@ -1,0 +1,45 @@
+using Avalonia.Controls;
+using Avalonia.LogicalTree;
+using LorsaRo.DTO.DigitalSignage;
+using SyleTia.Controls;
+using SyleTia.UIReader;
+
+namespace SyleTia.Tests;
+
+public class LayoutReadingTests
+{
+    private static Task<List<Control>> Read(string widgetType)
+    {
+        TestSetup.UseSettings("http://127.0.0.1:1/");
+        var content = new ContentToDisplay
+        {
+            Properties = "InterfaceName=test&LNG=fr",
+            Content = "<html><body style=\"width:1280px;height:720px;background-color:#ffffff;\"><div id=\"mainpubliccontent\">"
+                + "<div id=\"zone1\" style=\"position:absolute;left:10px;top:10px;width:200px;height:200px;\">"
+                + $"<uc:widget id=\"c1\" type=\"{widgetType}\" isanalog=\"true\" textfontsize=\"20\">Horoscope du jour</uc:widget></div>"
+                + "</div></body></html>",
+        };
+        return TestSetup.OnUiAsync(async () =>
+        {
+            var holder = await new XMLHtmlReader().Read_Interface(content);
+            return holder.Controls.SelectMany(c => c.GetSelfAndLogicalDescendants().OfType<Control>()).ToList();
+        });
+    }
+
+    [Fact]
+    public async Task ClockWidgetInTheLayout_BecomesABelvarioClock()
+    {
+        var controls = await Read("clock");
+
+        Assert.True(controls.Any(c => c is BelvarioClock), string.Join(",", controls.Select(c => c.GetType().Name)));
+    }
+
+    [Fact]
+    public async Task UnknownWidgetInTheLayout_BecomesAnHtmlElement()
+    {
+        var controls = await Read("horoscope");
+
+        Assert.Contains(controls, c => c is BelvarioHtmlElement);
+        Assert.DoesNotContain(controls, c => c is BelvarioClock);
+    }
+}
