@@ -109,6 +109,13 @@ public static class Widgets
             return Results.Content(new XElement("rss", new XAttribute("version", "2.0"), channel).ToString(), "application/rss+xml", Encoding.UTF8);
         });
 
+        // Web pages for the web browser widget (type="iframe"): pages/{name}.html as it is.
+        app.MapGet("/pages/{name}.html", (string name) =>
+        {
+            string? html = Safe(name) ? data.Text("pages", name + ".html") : null;
+            return html == null ? Results.NotFound() : Results.Content(html, "text/html", Encoding.UTF8);
+        });
+
         // Fonts: fonts/fonts.json lists the families; a face is listed only when its file is in
         // fonts/{compte}/ (compte 0 = shared by every account).
         IResult FontList(int compte)
