@@ -156,17 +156,13 @@ namespace SyleTia.Controls.UI
         {
             if (_spinCts != null) return;
             _spinCts = new CancellationTokenSource();
-            var animation = new Animation
-            {
-                Duration = TimeSpan.FromSeconds(1),
-                IterationCount = IterationCount.Infinite,
-                Children =
-                {
-                    new KeyFrame { Cue = new Cue(0d), Setters = { new Setter(SpinAngleProperty, 0d) } },
-                    new KeyFrame { Cue = new Cue(1d), Setters = { new Setter(SpinAngleProperty, 360d) } },
-                },
-            };
-            _ = animation.RunAsync(this, _spinCts.Token);
+            // One turn a second, driven by a timer: Avalonia refuses to run an endlessly repeating
+            // animation. Cancelling the token stops the timer.
+            DateTime started = DateTime.UtcNow;
+            var timer = new Avalonia.Threading.DispatcherTimer(TimeSpan.FromMilliseconds(33), Avalonia.Threading.DispatcherPriority.Render,
+                (_, _) => SetValue(SpinAngleProperty, (DateTime.UtcNow - started).TotalMilliseconds % 1000d * 0.36d));
+            timer.Start();
+            _spinCts.Token.Register(timer.Stop);
         }
 
         private void StopSpin()
