@@ -19,8 +19,8 @@ public class PrintingTests
         return bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray();
     }
 
-    [Fact]
-    public async Task TicketPng_ReachesTheNetworkPrinter_AsEscPosRaster()
+    /// <summary>Prints <see cref="HalfBlackPng"/> (576 dots) to a loopback 80 mm TCP printer and returns the bytes it received.</summary>
+    private static async Task<byte[]> PrintHalfBlackPngOverTcpAsync(string dialect)
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
@@ -37,6 +37,8 @@ public class PrintingTests
             s.PrinterTransport = "Tcp";
             s.PrinterTarget = "127.0.0.1:" + port;
             s.PrinterPaperWidthMm = 80;
+            if (dialect != null)
+                s.PrinterDialect = dialect;
         });
         var manager = new PrintFromBrowserManager { Mindelayinsecondes = 0 };
         var end = new TaskCompletionSource<PrintFromBrowserArgs>();
@@ -47,6 +49,13 @@ public class PrintingTests
         Assert.True((await end.Task).IsOk);
         byte[] bytes = await received.WaitAsync(TimeSpan.FromSeconds(10));
         listener.Stop();
+        return bytes;
+    }
+
+    [Fact]
+    public async Task TicketPng_ReachesTheNetworkPrinter_AsEscPosRaster()
+    {
+        byte[] bytes = await PrintHalfBlackPngOverTcpAsync(dialect: null);
         Assert.Equal(new byte[] { 0x1B, 0x40 }, bytes[..2]);
         int header = IndexOf(bytes, new byte[] { 0x1D, 0x76, 0x30, 0x00 });
         Assert.True(header > 0, "no GS v 0 raster block");
@@ -81,32 +90,7 @@ public class PrintingTests
     [Fact]
     public async Task StarPrntDialect_SendsStarRasterLines_InsteadOfGsV0()
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        Task<byte[]> received = Task.Run(async () =>
-        {
-            using TcpClient client = await listener.AcceptTcpClientAsync();
-            using var ms = new MemoryStream();
-            await client.GetStream().CopyToAsync(ms);
-            return ms.ToArray();
-        });
-        TestSetup.UseSettings("http://127.0.0.1:1/", s =>
-        {
-            s.PrinterTransport = "Tcp";
-            s.PrinterTarget = "127.0.0.1:" + port;
-            s.PrinterPaperWidthMm = 80;
-            s.PrinterDialect = "StarPrnt";
-        });
-        var manager = new PrintFromBrowserManager { Mindelayinsecondes = 0 };
-        var end = new TaskCompletionSource<PrintFromBrowserArgs>();
-        manager.PrintEndReach += (_, e) => end.TrySetResult(e);
-
-        await manager.PrintImageBytesAsync(HalfBlackPng(576));
-
-        Assert.True((await end.Task).IsOk);
-        byte[] bytes = await received.WaitAsync(TimeSpan.FromSeconds(10));
-        listener.Stop();
+        byte[] bytes = await PrintHalfBlackPngOverTcpAsync(dialect: "StarPrnt");
         // ESC @, ESC * r A (raster mode), ESC * r P 0 NUL (continuous page), then one 'b' nL nH line per row.
         byte[] start = { 0x1B, 0x40, 0x1B, 0x2A, 0x72, 0x41, 0x1B, 0x2A, 0x72, 0x50, 0x30, 0x00 };
         Assert.Equal(start, bytes[..start.Length]);
