@@ -14,10 +14,11 @@ public static class TestSetup
 {
     public class TestApp : Application
     {
-        // Skia draws text as in the player, so the player's font collection serves every face.
+        // Skia draws text as in the player, so the player's font collection serves every face;
+        // popups are windows of their own, as on the desktop (the floating keyboard has no parent).
         public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<TestApp>()
             .UseSkia()
-            .UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false });
+            .UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false, OverlayPopups = false });
 
         public override void Initialize() => Styles.Add(new FluentTheme());
 

@@ -533,11 +533,11 @@ namespace SyleTia.Controls
             double spaceBelow = surfaceHeight - bottomRight.Value.Y;
             double spaceAbove = topLeft.Value.Y;
 
-            // If the space below is too small and there is more space above, the keyboard goes to
-            // the side of the box and is pushed down only as far as needed to stay on screen.
+            // If the space below is too small and there is more space above, the keyboard goes
+            // above the box and is pushed down only as far as needed to stay on screen.
             if (spaceBelow < kbHeight && spaceAbove > spaceBelow)
             {
-                kb.Placement = PlacementMode.Right;
+                kb.Placement = PlacementMode.Top;
                 if (spaceAbove < kbHeight)
                 {
                     kb.VerticalOffset = kbHeight - spaceAbove;
