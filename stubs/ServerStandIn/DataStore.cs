@@ -1,3 +1,5 @@
+// Part of the server stand-in (see Program.cs): the data folder it answers from, read and written
+// as JSON files under one lock.
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;

@@ -1,3 +1,6 @@
+// Part of the server stand-in (see Program.cs): the kiosk and queue requests (tasks, opening check,
+// ticket insertion, appointment confirmation, votes, queue lists, ticket image and voice) answered
+// from the data folder.
 using System.Diagnostics;
 using System.Globalization;
 using System.Net;

@@ -1,3 +1,5 @@
+// Part of the server stand-in (see Program.cs): the SignalR hub the players connect to, and the
+// list of connected players that /standin/send and /standin/players use.
 using System.Collections.Concurrent;
 using Microsoft.AspNetCore.SignalR;
 

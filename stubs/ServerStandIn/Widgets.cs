@@ -1,3 +1,6 @@
+// Part of the server stand-in (see Program.cs): the screen widgets' requests (server time, weather,
+// opening hours, catalogue texts and data sources, RSS tables and feeds, web pages, fonts, currency
+// rates) answered from the data folder.
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
@@ -14,7 +17,7 @@ namespace ServerStandIn;
 /// tables, the grid's RSS.ashx query, news feeds and fonts.</summary>
 public static class Widgets
 {
-    /// <summary>Key text the player encrypts the RSS.ashx query string with (setting "rsskey" to change it).</summary>
+    /// <summary>Key text the player encrypts the RSS.ashx query string with.</summary>
     public const string DefaultRssKey = "<query-string-key>";
 
     public static void MapWidgets(this WebApplication app, DataStore data)
@@ -80,10 +83,10 @@ public static class Widgets
 
         // RSS.ashx?q=...: the grid's query, encrypted. It is not run: its FROM (or the procedure's
         // name) names a table of tables/, and its column list picks the columns shown.
-        app.MapGet("/RSS.ashx", (string? q, IConfiguration config) =>
+        app.MapGet("/RSS.ashx", (string? q) =>
         {
             Dictionary<string, Microsoft.Extensions.Primitives.StringValues> query;
-            try { query = QueryHelpers.ParseQuery(Decrypt(q ?? string.Empty, config["rsskey"] ?? DefaultRssKey)); }
+            try { query = QueryHelpers.ParseQuery(Decrypt(q ?? string.Empty, DefaultRssKey)); }
             catch (Exception e) when (e is FormatException or CryptographicException or ArgumentException) { return Results.BadRequest("undecryptable q"); }
             if (!string.Equals(query.GetValueOrDefault("AKtype").ToString(), "select", StringComparison.OrdinalIgnoreCase))
                 return Results.BadRequest("AKtype=select only");

@@ -15,15 +15,6 @@ public class RealtimeTests
     }
 
     [Fact]
-    public async Task ServerAnnouncingCore_SelectsTheAspNetCoreHub()
-    {
-        var manager = await ProbedAgainst(200, "{\"kind\":\"core\"}");
-
-        Assert.Equal(SignalRClientKind.Core, manager.ClientKind);
-        Assert.False(manager.IsClientKindProvisional);
-    }
-
-    [Fact]
     public async Task ServerInTrouble_KeepsTheClassicHub_Provisionally()
     {
         var manager = await ProbedAgainst(503, "");

@@ -235,7 +235,7 @@ namespace SyleTia.Controls
                             Announcer.Enqueue(voiceFiles);
                             // Announcement playback is not awaited, so printing completes without
                             // waiting for the voice.
-                            Announcer.Start(); // <- ignorer volontairement
+                            _ = Announcer.Start(); // <- ignorer volontairement
                         }
                     }
 

@@ -870,11 +870,6 @@ namespace SyleTia.Controls
         // Lecteur static shared entre devices
         private Egelke.Eid.Client.Readers RegistrationEidreaders;
 
-        /// <summary>
-        /// This reader set is static, so every instance shares it, while RegistrationEidreaders
-        /// belongs to one instance.
-        /// </summary>
-
         private const int PromptStackIdx = 2;
 
         /// <summary>

@@ -9,7 +9,7 @@ using SyleTia.Classes.Extensions;
 namespace SyleTia.htmlparser;
 
 /// <summary>
-/// Convertit un fragment HTML en XAML de contenu de flux : <c>Section</c> (ou <c>FlowDocument</c>),
+/// Convertit un fragment HTML en XAML de contenu de flux : <c>Section</c>,
 /// <c>Paragraph</c> pour chaque bloc, et dans les paragraphes <c>Run</c>/texte, <c>Bold</c>,
 /// <c>Italic</c>, <c>Underline</c>, <c>Span</c> (couleur, fond, taille, police, graisse, style,
 /// décorations lus dans <c>style</c> et les attributs HTML), <c>LineBreak</c> et <c>Image</c>
@@ -36,39 +36,31 @@ public static class HtmlToXamlConverter
     private static readonly double[] LegacyFontSizes = { 10, 13, 16, 18, 24, 32, 48 };
 
     /// <summary>
-    /// Convertit <paramref name="html"/>. Avec <paramref name="asFlowDocument"/>, la racine est un
-    /// <c>FlowDocument</c> et les tableaux deviennent des <c>Table</c> ; sinon la racine est une
-    /// <c>Section</c> et chaque ligne de tableau devient un paragraphe (cellules séparées par des espaces).
+    /// Convertit <paramref name="html"/>. La racine est une <c>Section</c> et chaque ligne de tableau
+    /// devient un paragraphe (cellules séparées par des espaces) ; l'unique appelant passe
+    /// <paramref name="asFlowDocument"/> à false, la forme FlowDocument n'est pas produite.
     /// </summary>
     public static string ConvertHtmlToXaml(string html, bool asFlowDocument)
     {
         var document = new HtmlDocument();
         document.LoadHtml(html ?? string.Empty);
 
-        var writer = new XamlWriter(asFlowDocument);
-        writer.Raw(asFlowDocument
-            ? "<FlowDocument xmlns=\"" + XamlNamespace + "\">"
-            : "<Section xmlns=\"" + XamlNamespace + "\">");
+        var writer = new XamlWriter();
+        writer.Raw("<Section xmlns=\"" + XamlNamespace + "\">");
         foreach (HtmlNode child in document.DocumentNode.ChildNodes)
             writer.Walk(child);
         writer.EndParagraph();
-        writer.Raw(asFlowDocument ? "</FlowDocument>" : "</Section>");
+        writer.Raw("</Section>");
         return writer.ToString();
     }
 
     private sealed class XamlWriter
     {
-        private readonly bool _flowDocument;
         private readonly StringBuilder _out = new();
         private readonly List<(string Open, string Close)> _formatting = new();
         private readonly Stack<ListContext> _lists = new();
         private bool _paragraphOpen;
         private string _pendingPrefix;
-
-        public XamlWriter(bool flowDocument)
-        {
-            _flowDocument = flowDocument;
-        }
 
         public override string ToString() => _out.ToString();
 
@@ -116,7 +108,7 @@ public static class HtmlToXamlConverter
                     EndParagraph();
                     return;
                 case "table":
-                    if (_flowDocument) Table(node); else TableAsParagraphs(node);
+                    TableAsParagraphs(node);
                     return;
             }
 
@@ -193,72 +185,6 @@ public static class HtmlToXamlConverter
                 }
                 EndParagraph();
             }
-        }
-
-        private void Table(HtmlNode table)
-        {
-            EndParagraph();
-            _out.Append("<Table>");
-
-            List<TableColumnInfo> columns = TableColumns(table);
-            if (columns.Count > 0)
-            {
-                _out.Append("<Table.Columns>");
-                foreach (TableColumnInfo column in columns)
-                {
-                    _out.Append(column.Width > 0
-                        ? "<TableColumn Width=\"" + column.Width.ToString(CultureInfo.InvariantCulture) + "\"/>"
-                        : "<TableColumn/>");
-                }
-                _out.Append("</Table.Columns>");
-            }
-
-            _out.Append("<TableRowGroup>");
-            foreach (HtmlNode row in table.Descendants("tr"))
-            {
-                _out.Append("<TableRow>");
-                foreach (HtmlNode cell in row.ChildNodes)
-                {
-                    if (cell.Name != "td" && cell.Name != "th") continue;
-                    int span = cell.GetAttributeValue("colspan", 1);
-                    _out.Append(span > 1 ? "<TableCell ColumnSpan=\"" + span.ToString(CultureInfo.InvariantCulture) + "\">" : "<TableCell>");
-                    WalkCell(cell);
-                    EndParagraph();
-                    _out.Append("</TableCell>");
-                }
-                _out.Append("</TableRow>");
-            }
-            _out.Append("</TableRowGroup></Table>");
-        }
-
-        /// <summary>Largeurs des colonnes : balises &lt;col width&gt;, sinon cellules de la première ligne.</summary>
-        private static List<TableColumnInfo> TableColumns(HtmlNode table)
-        {
-            var columns = new List<TableColumnInfo>();
-            foreach (HtmlNode col in table.Descendants("col"))
-            {
-                int repeat = System.Math.Max(1, col.GetAttributeValue("span", 1));
-                for (int i = 0; i < repeat; i++)
-                    columns.Add(new TableColumnInfo(LengthPx(col.GetAttributeValue("width", null))));
-            }
-            if (columns.Count > 0)
-                return columns;
-
-            foreach (HtmlNode row in table.Descendants("tr"))
-            {
-                foreach (HtmlNode cell in row.ChildNodes)
-                {
-                    if (cell.Name != "td" && cell.Name != "th") continue;
-                    double width = LengthPx(cell.GetAttributeValue("width", null));
-                    if (width <= 0 && Css(cell).TryGetValue("width", out string cssWidth))
-                        width = LengthPx(cssWidth);
-                    int repeat = System.Math.Max(1, cell.GetAttributeValue("colspan", 1));
-                    for (int i = 0; i < repeat; i++)
-                        columns.Add(new TableColumnInfo(repeat > 1 ? 0 : width));
-                }
-                break;
-            }
-            return columns;
         }
 
         private void WalkCell(HtmlNode cell)

@@ -20,8 +20,8 @@ namespace SyleTia.Controls.UI
     /// petite table de tracés intégrée (grille 24×24) couvrant les noms utilisés par le player ;
     /// un nom inconnu ne dessine rien. L'icône prend la couleur <see cref="Foreground"/> (héritée
     /// du parent, ex. d'un bouton) et, sans taille explicite, un carré de <see cref="FontSize"/>.
-    /// <see cref="IsSpinning"/> la fait tourner (un tour par seconde) par une animation d'angle
-    /// appliquée en <see cref="RotateTransform"/> autour du centre.
+    /// <see cref="IsSpinning"/> la fait tourner (un tour par seconde) : un minuteur du dispatcher
+    /// avance l'angle, appliqué en <see cref="RotateTransform"/> autour du centre.
     /// </summary>
     public class FaIcon : Control
     {
@@ -41,7 +41,7 @@ namespace SyleTia.Controls.UI
         public static readonly StyledProperty<double> FontSizeProperty =
             TextElement.FontSizeProperty.AddOwner<FaIcon>();
 
-        /// <summary>Angle courant de la rotation, animé tant que l'icône tourne.</summary>
+        /// <summary>Angle courant de la rotation, avancé par le minuteur tant que l'icône tourne.</summary>
         private static readonly StyledProperty<double> SpinAngleProperty =
             AvaloniaProperty.Register<FaIcon, double>("SpinAngle");
 
