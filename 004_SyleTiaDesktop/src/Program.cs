@@ -75,8 +75,12 @@ namespace SyleTia.Desktop
             // call, and its status for the configuration screen. Elsewhere nothing is assigned,
             // so the status stays Unsupported and the eID path goes through Egelke.
             if( OperatingSystem.IsWindows() )
-            { SyleTia.Classes.SmartCard.SmartCardReaderManager.ReaderFactory = () => new SyleTia.Native.Windows.IsoPcsc();
-              SyleTia.Classes.SmartCard.SmartCardReaderManager.StatusProvider = SyleTia.Native.Windows.IsoPcsc.GetStatus; }
+            {
+                SyleTia.Classes.SmartCard.SmartCardReaderManager.ReaderFactory =
+                    () => new SyleTia.Native.Windows.IsoPcsc();
+                SyleTia.Classes.SmartCard.SmartCardReaderManager.StatusProvider =
+                    SyleTia.Native.Windows.IsoPcsc.GetStatus;
+            }
 
             // Blocks until the last window closes; the factories above must be assigned
             // before this point, since the shared layer reads them once the UI is running.
