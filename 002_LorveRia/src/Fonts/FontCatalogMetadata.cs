@@ -69,7 +69,7 @@ namespace LorveRia.Fonts
                     }
                     foreach (var f in fams.EnumerateArray())
                     {
-                        var name = Str(f, "name");
+                        var name = Str(f, "family");
                         // Entries with no usable name cannot be matched to a family and are
                         // dropped.
                         if (string.IsNullOrWhiteSpace(name))
