@@ -36,7 +36,10 @@ namespace SyleTia.Controls
 						case "meteo": zoneParent = new BelvarioMeteo(style_canvas, tag_attributes, id); break;
 						case "clock": zoneParent = new BelvarioClock(style_canvas, tag_attributes, id); break;
 						case "mediaplayer": zoneParent = new BelvarioMediaPlayer(style_canvas, tag_attributes, id); break;
-						case "gridmatrix": zoneParent = new BelvarioGrid(style_canvas, tag_attributes, id); break;
+						// A caller grid (gridstrongtype caller or caller_file_unique) gets its columns from the
+						// public caller that holds it, so it is built as one.
+						case "gridmatrix": zoneParent = tag_attributes.TryGetValue("gridstrongtype", out string gridType) && gridType.Trim().ToLower() is "caller" or "caller_file_unique"
+							? new BelvarioCaller(style_canvas, tag_attributes, id) : new BelvarioGrid(style_canvas, tag_attributes, id); break;
 						case "flash": zoneParent = new BelvarioWebBrowser(style_canvas, tag_attributes, id); break;
 						case "devises": zoneParent = new BelvarioDevises(style_canvas, tag_attributes, id); break;
 						case "inscriptionbasic": zoneParent = new BelvarioRegistration(style_canvas, tag_attributes, id); break;
