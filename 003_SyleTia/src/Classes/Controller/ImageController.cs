@@ -129,7 +129,7 @@ public static class ImageController
 
     private static string CacheKey(Uri source, double width, double height)
     {
-        return source.AbsoluteUri + "|" + Math.Round(width) + "x" + Math.Round(height);
+        return source.AbsoluteUri + (source.IsFile ? "|" + File.GetLastWriteTimeUtc(source.LocalPath).Ticks : "") + "|" + Math.Round(width) + "x" + Math.Round(height);
     }
 
     private static async Task<byte[]> ReadBytesAsync(Uri source)
