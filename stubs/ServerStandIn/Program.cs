@@ -144,7 +144,7 @@ app.MapPost("/api/CalledTicket/GetPublicScreenList", (ScreenQuery p, HttpRequest
         if (!string.IsNullOrEmpty(own)) props.Add(own.Replace("\r", string.Empty).Replace("\n", "&"));
         props.AddRange((device["Commands"] as JsonArray ?? new JsonArray()).Select(c => c?.ToString() ?? string.Empty).Where(c => c.Length > 0));
         string? html = data.Text("layouts", name + ".html");
-        string content = html == null ? "||NFDKO" : p.AddHTML ? html.Replace("{ServerRoot}", root) : string.Empty;
+        string content = html == null ? name + "||NFDKO" : p.AddHTML ? html.Replace("{ServerRoot}", root) : string.Empty;
         return new ScreenAnswer(string.Join("&", props), content);
     }
 
