@@ -64,7 +64,7 @@ public partial class AboutView : UserControl, IHostedDialogView
 			// The await may complete after the view has left the visual tree; stop here so a
 			// closed dialog is not updated.
 			if (_detached) return;
-			lblversionServer.Text = SyleTia.Resources.Resources.ServerLabel + " : " + sTitle;
+			lblversionServer.Text = SyleTia.Resources.Resources.ServerLabel + sTitle;
 
 		}
 		catch (Exception ex)
