@@ -107,7 +107,7 @@ internal class PlayerAppController
         return await System.Threading.Tasks.Task.Run(() =>
         {
             using var currentProcess = Process.GetCurrentProcess();
-            var appMemoryUsed = currentProcess.PrivateMemorySize64; // Memory used
+            var appMemoryUsed = OperatingSystem.IsLinux() ? currentProcess.WorkingSet64 : currentProcess.PrivateMemorySize64; // Memory used (resident on Linux, where the private size counts the web view's reserved address space)
             return appMemoryUsed;
         }).ConfigureAwait(false);
     }
