@@ -16,6 +16,7 @@ using SyleTia.Classes.DownloadManagement;
 using SyleTia.Classes.Helper;
 using SyleTia.Classes.Logic;
 using SyleTia.Classes.Media;
+using SyleTia.Classes.Platform.Overlay;
 using SyleTia.Controls.UI;
 using SyleTia.Converters;
 using System;
@@ -460,9 +461,15 @@ namespace SyleTia.Controls
                     ZIndex = int.MaxValue - 1,
                     Name = TreeHelper.BuildElementName(Name, "_callerPopup"),
                 };
-                _popupLayer.Children.Add(_popupCard);
                 _shownCalls = Array.Empty<CalledTicketDisplay>();
                 screen.Children.Add(_popupLayer);
+                // The card goes in the overlay window, drawn above a native view (web page) of the screen.
+                GetDisplayWindow()?.BelvarioOverlay?.Show(_popupCard, new BelvarioOverlayOptions
+                {
+                    CloseByOwnerOnly = true,
+                    PrendLeFocus = false,
+                    Taille = BelvarioOverlay.TailleDeclaree(_popupCard),
+                });
             }
 
             _shownCalls = CallPopupCard.MergeCalls(_shownCalls, calls);
@@ -483,6 +490,7 @@ namespace SyleTia.Controls
             _popupClose?.Dispose();
             _popupClose = null;
             _popupCard?.StopAnimations();
+            GetDisplayWindow()?.BelvarioOverlay?.Hide(_popupCard);
             if (_popupLayer?.Parent is Panel parent)
                 parent.Children.Remove(_popupLayer);
             _popupLayer = null;
