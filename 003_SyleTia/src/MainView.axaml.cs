@@ -1651,7 +1651,6 @@ namespace SyleTia
                 return;
             }
 
-            ScreenShotHelper.AutoScreenShotManager();
             NameValueCollection nvc = ExtensionString.ParseQueryString(uriAndLayout.Properties);
             uriAndLayout = await SetPubMode(uriAndLayout, nvc);
             string interfacename = nvc["InterfaceName"] != null ? nvc["InterfaceName"] : "NoName";
@@ -1701,6 +1700,8 @@ namespace SyleTia
                 await new MonitorPower().TurnOnMonitorAsync(); // Turn on the monitor In case it was OFF
                 await AnimateChangeScreen().ConfigureAwait(true);
             }
+            // After the new screen is built: building one cancels the token the capture waits on.
+            ScreenShotHelper.AutoScreenShotManager();
             PlayerErrorHelper.WriteLogInfo("MainView.CheckNextScreenAvailable <<<");
         }
 
