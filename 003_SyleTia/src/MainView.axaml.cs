@@ -1726,7 +1726,7 @@ namespace SyleTia
             try
             {
                 DateTime now = DateTime.UtcNow;
-                if (LastCheckRefreshedScreen >= now.AddMinutes(720))
+                if (now >= LastCheckRefreshedScreen.AddMinutes(720))
                 {
                     await ReloadScreen().ConfigureAwait(true);
                 }
