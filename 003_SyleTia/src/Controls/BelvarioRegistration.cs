@@ -463,9 +463,9 @@ namespace SyleTia.Controls
                 if (x.Message != "No Print Asked" && x.Message != "OK No Printer")
                 {
                     CustomPlayerTrad.TryGetTrad("TakeYourTicket", out string tradTicket);
-                    // The translated text is used as a format string with the ticket number in
-                    // bold as argument {0}.
-                    msg = string.Format(tradTicket, MessageToBold(LastNumTicket));
+                    // The translated text is used as a format string with the ticket number as
+                    // argument {0}; the text itself puts it in bold.
+                    msg = string.Format(tradTicket, LastNumTicket);
                 }
             }
             else
