@@ -131,6 +131,8 @@ public partial class BelvarioRegistration : BelvarioScrollableElement, IDisposab
                         if (firstTextBlock != null)
                             ((Label)VBPopupConfTitle.Child!).Content = firstTextBlock.Text;
                     }
+                    CustomPlayerTrad.TryGetTrad("ConfirmChoix", out string confirmChoix);
+                    ((AutoAdjustFontSizeTextBlock)VbPopupConfirmationChoixText.Child!).Text = string.Format(confirmChoix, ((Label)VBPopupConfTitle.Child!).Content, string.Empty);
                     // btnActif is dereferenced without a null check, so this path needs a non-null
                     // button.
                     BtnPopupConfConfirmOK.CommandParameter = btnActif.CommandParameter;

@@ -779,10 +779,11 @@ namespace SyleTia.Controls
             {
                 if (_vbPopupConfirmationChoixText == null)
                 {
-                    CustomPlayerTrad.TryGetTrad("ConfirmChoix", out string confirmChoix);
-                    var lbPopupConfirmationChoix = new Avalonia.Controls.Label
+                    // Its text, with the chosen task in bold, is set when the popup opens.
+                    var lbPopupConfirmationChoix = new AutoAdjustFontSizeTextBlock
                     {
-                        Content = confirmChoix,
+                        ToBold = true,
+                        OptimizeFontSize = false,
                         HorizontalAlignment = HorizontalAlignment.Center,
                         FontSize = CssFontsize.FontSizeAdjust(),
                         Name = TreeHelper.BuildElementName(this.Name, "_lbPopupConfirmationChoix", ""),
