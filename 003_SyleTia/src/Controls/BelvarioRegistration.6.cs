@@ -141,8 +141,9 @@ public partial class BelvarioRegistration : BelvarioScrollableElement, IDisposab
                             {
                                 // Cancelling first drops any sentence still queued from an earlier
                                 // visitor before the new ticket number is enqueued.
-                                TalkerQueueExecutor.CancelExecution();
-                                TalkerQueueExecutor.Enqueue(voiceFiles);
+                                Announcer.Clear();
+                                Announcer.Enqueue(voiceFiles);
+                                Announcer.Start();
                             }, DispatcherPriority.Normal, WPFCommon.ApplicationCancelTokenSource.Token);
                         }
                         catch (Exception exc)
