@@ -213,6 +213,8 @@ namespace SyleTia.Controls
                         if (nativeAvail) return;
 
                         SyleTia.VirtualKeyboard.LogicalKeys.KeyboardManager.SetTarget(tb);
+                        // Caret at the end of the text, where a prefilled value is completed.
+                        tb.CaretIndex = tb.Text?.Length ?? 0;
                         PromptKeyboard.PlacementTarget = tb;
                         PromptKeyboard.SetMode(SyleTia.Classes.Logic.RegistrationFieldRules.ResolveKeyboardMode(promptType));
                         PromptKeyboard.IsOpen = true;
