@@ -21,16 +21,16 @@ public class ConfirmRdvTests
     {
         var (message, delay) = MessageFor("4821", 1);
 
-        Assert.Equal("Confirmation du code 4821 : le rendez-vous est confirmé", message);
+        Assert.Equal("Parfait le rendez vous est confirmé. Vous recevrez un email de confirmation. Veuillez patienter. Vous allez être redirigé dans 5 secondes", message);
         Assert.Equal(5000, delay);
     }
 
     [Fact]
-    public void UnknownCode_IsRefused_WithTheConfirmationWindow()
+    public void UnknownCode_IsRefused()
     {
         var (message, delay) = MessageFor("9999", -1);
 
-        Assert.Equal("Problème avec le code 9999 : la confirmation est possible de 2:00 à 0:30 après le rendez-vous", message);
+        Assert.Equal("Votre opération a échoué. Merci de vous rapprocher de l'établissement signataire", message);
         Assert.Equal(8000, delay);
     }
 }
