@@ -52,10 +52,10 @@ namespace SyleTia.Controls
 						case "langueselection": zoneParent = new BelvarioLangueSelection(style_canvas, tag_attributes, id); break;
 						case "confirmrdv": zoneParent = new BelvarioConfirmRDV(style_canvas, tag_attributes, id); break;
 						case "satisfaction": zoneParent = new BelvarioSatisfaction(style_canvas, tag_attributes, id); break;
-						// An unknown widget type becomes a text element showing the type followed
-						// by the "WidgetNotFound" resource. Its name includes the current UTC
+						// An unknown widget type becomes a text element showing the
+						// "WidgetNotFound" resource formatted with the type. Its name includes the current UTC
 						// ticks so that the name differs from build to build.
-						default: zoneParent = new BelvarioHtmlElement(style_canvas, tag_attributes, id, tag_attributes["type"].ToLower() + UsefullCommon.GetResourcesMessages("WidgetNotFound", AppContextParams.Ci), TreeHelper.BuildElementName("BelvarioRD", DateTime.UtcNow.Ticks.ToString(), "")); break;
+						default: zoneParent = new BelvarioHtmlElement(style_canvas, tag_attributes, id, string.Format(UsefullCommon.GetResourcesMessages("WidgetNotFound", AppContextParams.Ci), tag_attributes["type"].ToLower()), TreeHelper.BuildElementName("BelvarioRD", DateTime.UtcNow.Ticks.ToString(), "")); break;
 					}
 				}
 				else
