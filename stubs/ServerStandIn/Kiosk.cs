@@ -287,7 +287,7 @@ public static class Kiosk
             var site = SiteOf(ticket.I("IDFSite"));
             int ahead = TicketsAt(ticket.I("IDFSite")).Count(t => t.I("IDTache") == ticket.I("IDTache") && t.I("Statut_Inscription") == Waiting && t.L("IDInscription") < id);
             bool fr = !string.Equals(lng, "EN", StringComparison.OrdinalIgnoreCase);
-            var at = ticket.Date("Date_RDV")?.ToLocalTime() ?? DateTime.Now;
+            var at = ticket.Date("Date_RDV") is DateTime rdv ? TimeZoneInfo.ConvertTimeBySystemTimeZoneId(rdv.ToUniversalTime(), site.S("TimeZone") ?? "UTC") : Hours.SiteNow(site);
             return new List<string>
             {
                 AccountOf(ticket.I("IDFCompte")).S("Name") ?? string.Empty,
