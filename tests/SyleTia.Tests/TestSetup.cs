@@ -1,4 +1,6 @@
 using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Headless;
 using Avalonia.Themes.Fluent;
 using LorsaRo.Models.Shared;
@@ -22,6 +24,14 @@ public static class TestSetup
 
         public override void Initialize() => Styles.Add(new FluentTheme());
 
+        // A desktop lifetime, as the program has: a test showing the player's MainWindow makes it the
+        // lifetime's main window, where the widgets look for their screen. Closing windows ends nothing.
+        public override void RegisterServices()
+        {
+            ApplicationLifetime = new ClassicDesktopStyleApplicationLifetime { ShutdownMode = ShutdownMode.OnExplicitShutdown };
+            base.RegisterServices();
+        }
+
         // As the player's start does: its font pack registered before the first render.
         public override void OnFrameworkInitializationCompleted() =>
             PlayerFontLoader.RegisterLocalPackAtBoot(PlayerFontLoader.LocalConfigDataRoot(), 0);
@@ -32,14 +42,14 @@ public static class TestSetup
     /// <summary>Runs <paramref name="action"/> on the UI thread of a headless application.</summary>
     public static Task<T> OnUi<T>(Func<T> action)
     {
-        _session ??= HeadlessUnitTestSession.StartNew(typeof(TestApp));
+        _session ??= HeadlessUnitTestSession.StartNew(typeof(TestApp), AvaloniaTestIsolationLevel.PerAssembly);
         return _session.Dispatch(action, CancellationToken.None);
     }
 
     /// <summary>Runs the asynchronous <paramref name="action"/> on the UI thread of a headless application.</summary>
     public static Task<T> OnUiAsync<T>(Func<Task<T>> action)
     {
-        _session ??= HeadlessUnitTestSession.StartNew(typeof(TestApp));
+        _session ??= HeadlessUnitTestSession.StartNew(typeof(TestApp), AvaloniaTestIsolationLevel.PerAssembly);
         return _session.Dispatch(action, CancellationToken.None);
     }
 
