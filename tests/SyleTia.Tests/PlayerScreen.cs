@@ -22,6 +22,22 @@ public sealed class PlayerScreen : IAsyncDisposable
 
     private PlayerScreen(LoopbackServer server) => Server = server;
 
+    /// <summary>The windows opened since the test process started (the lifetime, never started, keeps no list).</summary>
+    private static readonly List<Window> Opened = new();
+
+    static PlayerScreen() => Avalonia.Controls.Window.WindowOpenedEvent.AddClassHandler(typeof(Window), (w, _) => Opened.Add((Window)w));
+
+    /// <summary>The open window of type <typeparamref name="T"/>, once the player has shown one.</summary>
+    public static T OpenWindow<T>() where T : Window => Opened.OfType<T>().LastOrDefault(w => w.IsVisible);
+
+    /// <summary>Presses <paramref name="key"/> on the main window, as the user does on the player's keyboard.</summary>
+    public Task PressAsync(Key key) => TestSetup.OnUi(() =>
+    {
+        Window.KeyPress(key, RawInputModifiers.None, PhysicalKey.None, null);
+        Window.KeyRelease(key, RawInputModifiers.None, PhysicalKey.None, null);
+        return true;
+    });
+
     /// <param name="widgets">The widgets' HTML, put in a 1200×580 zone of a 1280×720 layout.</param>
     /// <param name="answer">Answers the other requests (path, body): null for a 404.</param>
     public static async Task<PlayerScreen> ShowAsync(string widgets, string properties, Func<string, string, (int, byte[])> answer,

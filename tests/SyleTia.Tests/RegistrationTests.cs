@@ -12,9 +12,11 @@ public class RegistrationTests
 {
     /// <summary>
     /// Shows the kiosk layout's <c>inscriptionbasic</c> widget on the player's screen, touches its first task
-    /// button, and returns the ticket insertion the loopback server received and the bytes the loopback printer got.
+    /// button, and returns the ticket insertion the loopback server received, the bytes the loopback printer got and
+    /// the requests the server received by the time <paramref name="until"/> holds.
     /// </summary>
-    private static async Task<(JsonElement Insert, byte[] Printed)> TouchFirstTaskAsync(bool eidRequired = false)
+    private static async Task<(JsonElement Insert, byte[] Printed, List<string> Requests)> TouchFirstTaskAsync(
+        bool eidRequired = false, string tellerMode = "Never", Func<bool> until = null)
     {
         var printer = new TcpListener(IPAddress.Loopback, 0);
         printer.Start();
@@ -28,11 +30,15 @@ public class RegistrationTests
         using var bitmap = new SKBitmap(576, 16);
         bitmap.Erase(SKColors.Black);
         byte[] ticketPng = bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray();
-        // As the server stand-in answers (Kiosk.cs): open site, two tasks, ticket A001, the ticket's PNG.
+        // A WAV of silence, as the stand-in's HandlerAudio answers.
+        byte[] wav = new byte[1044];
+        Encoding.ASCII.GetBytes("RIFF").CopyTo(wav, 0);
+        Encoding.ASCII.GetBytes("WAVEfmt ").CopyTo(wav, 8);
+        // As the server stand-in answers (Kiosk.cs): open site, two tasks, ticket A001, the ticket's PNG, the voice.
         await using var screen = await PlayerScreen.ShowAsync(
-            "<uc:widget id=\"inscription1\" type=\"inscriptionbasic\" allowselectionconfirmbox=\"NEVER\" cardmanagement=\"eid\"></uc:widget>",
+            "<uc:widget id=\"inscription1\" type=\"inscriptionbasic\" allowselectionconfirmbox=\"NEVER\" cardmanagement=\"eid\" tickettellermode=\"" + tellerMode + "\"></uc:widget>",
             "LNG=FR&lstTaches=1,2",
-            (path, _) => path.Contains("/HandlerTicket.ashx") ? (200, ticketPng) : (200, Encoding.UTF8.GetBytes(
+            (path, _) => path.Contains("/HandlerTicket.ashx") ? (200, ticketPng) : path.Contains("/HandlerAudio.ashx?TextToSpeak=") ? (200, wav) : (200, Encoding.UTF8.GetBytes(
                 path.Contains("/kiosk/checkHorraireSite/") ? "true"
                 : path.Contains("/kiosk/ListTache/") ? "[{\"IDTache\":1,\"IDFCompte\":1,\"Libelle\":\"Accueil\",\"Code_Tache\":\"A\",\"Infos\":\"\",\"Statut_Tache\":1,\"Type_Tache\":1},"
                     + "{\"IDTache\":2,\"IDFCompte\":1,\"Libelle\":\"État civil\",\"Code_Tache\":\"B\",\"Infos\":\"\",\"Statut_Tache\":1,\"Type_Tache\":2}]"
@@ -49,9 +55,9 @@ public class RegistrationTests
         {
             var task = await screen.WaitForAsync(w => PlayerScreen.Find<Button>(w).FirstOrDefault(b => b.CommandParameter is DataRow row && row["IDTache"].ToString() == "1"));
             await screen.TouchAsync(task);
-            byte[] bytes = await await screen.WaitForAsync(_ => printed.IsCompleted ? printed : null);
+            byte[] bytes = await await screen.WaitForAsync(_ => printed.IsCompleted && (until == null || until()) ? printed : null);
             var (_, body) = Assert.Single(screen.Server.Received, r => r.Path.EndsWith("/CalledTicket/InsertInscription"));
-            return (JsonDocument.Parse(body).RootElement, bytes);
+            return (JsonDocument.Parse(body).RootElement, bytes, screen.Server.Received.Select(r => Uri.UnescapeDataString(r.Path)).ToList());
         }
         finally
         {
@@ -62,7 +68,7 @@ public class RegistrationTests
     [Fact]
     public async Task TouchingATaskButton_InsertsATicketForThatTask_AndPrintsIt()
     {
-        var (insert, printed) = await TouchFirstTaskAsync();
+        var (insert, printed, _) = await TouchFirstTaskAsync();
 
         Assert.Equal(1, insert.GetProperty("idTache").GetInt32());
         Assert.Equal(1, insert.GetProperty("idSite").GetInt32());
@@ -78,7 +84,7 @@ public class RegistrationTests
         Environment.SetEnvironmentVariable("EID_STANDIN_CARD", card);
         try
         {
-            var (insert, _) = await TouchFirstTaskAsync(eidRequired: true);
+            var (insert, _, _) = await TouchFirstTaskAsync(eidRequired: true);
 
             Assert.Equal("Peeters", insert.GetProperty("Nom").GetString());
             Assert.Equal("Jan", insert.GetProperty("Prenom").GetString());
@@ -88,5 +94,17 @@ public class RegistrationTests
         {
             Environment.SetEnvironmentVariable("EID_STANDIN_CARD", null);
         }
+    }
+
+    [Fact]
+    public async Task TicketSpokenAlways_FetchesTheSentenceWithTheTicketNumber_IntoTheVoiceCache()
+    {
+        string voices() => Path.Combine(SyleTia.Classes.AppContextParams.VoicesFolder, "FR");
+        bool cached() => Directory.Exists(voices()) && Directory.GetFiles(voices(), "*A001*.wav").Length > 0;
+
+        var (_, _, requests) = await TouchFirstTaskAsync(tellerMode: "Always", until: cached);
+
+        Assert.Contains(requests, r => r.Contains("/HandlerAudio.ashx?TextToSpeak=") && r.Contains("A001"));
+        Assert.True(cached());
     }
 }

@@ -2,6 +2,7 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Headless;
+using Avalonia.Markup.Xaml.Styling;
 using Avalonia.Themes.Fluent;
 using LorsaRo.Models.Shared;
 using SyleTia.Classes.Helper;
@@ -22,7 +23,12 @@ public static class TestSetup
             .UseSkia()
             .UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false, OverlayPopups = false });
 
-        public override void Initialize() => Styles.Add(new FluentTheme());
+        // The program's App.axaml styles: Fluent, and the data grid's theme (the grids draw no rows without it).
+        public override void Initialize()
+        {
+            Styles.Add(new FluentTheme());
+            Styles.Add(new StyleInclude((Uri)null) { Source = new Uri("avares://Avalonia.Controls.DataGrid/Themes/Fluent.xaml") });
+        }
 
         // A desktop lifetime, as the program has: a test showing the player's MainWindow makes it the
         // lifetime's main window, where the widgets look for their screen. Closing windows ends nothing.
