@@ -43,6 +43,8 @@ public static class TestSetup
             PlayerFontLoader.RegisterLocalPackAtBoot(PlayerFontLoader.LocalConfigDataRoot(), 0);
     }
 
+    // One application for the whole run, as the program has one (per-test isolation would make a new
+    // application for each dispatch, dropping the player's windows, timers and font pack between them).
     private static HeadlessUnitTestSession _session;
 
     /// <summary>Runs <paramref name="action"/> on the UI thread of a headless application.</summary>
