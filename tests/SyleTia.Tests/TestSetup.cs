@@ -1,5 +1,8 @@
 using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Headless;
+using Avalonia.Markup.Xaml.Styling;
 using Avalonia.Themes.Fluent;
 using LorsaRo.Models.Shared;
 using SyleTia.Classes.Helper;
@@ -20,26 +23,41 @@ public static class TestSetup
             .UseSkia()
             .UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false, OverlayPopups = false });
 
-        public override void Initialize() => Styles.Add(new FluentTheme());
+        // The program's App.axaml styles: Fluent, and the data grid's theme (the grids draw no rows without it).
+        public override void Initialize()
+        {
+            Styles.Add(new FluentTheme());
+            Styles.Add(new StyleInclude((Uri)null) { Source = new Uri("avares://Avalonia.Controls.DataGrid/Themes/Fluent.xaml") });
+        }
+
+        // A desktop lifetime, as the program has: a test showing the player's MainWindow makes it the
+        // lifetime's main window, where the widgets look for their screen. Closing windows ends nothing.
+        public override void RegisterServices()
+        {
+            ApplicationLifetime = new ClassicDesktopStyleApplicationLifetime { ShutdownMode = ShutdownMode.OnExplicitShutdown };
+            base.RegisterServices();
+        }
 
         // As the player's start does: its font pack registered before the first render.
         public override void OnFrameworkInitializationCompleted() =>
             PlayerFontLoader.RegisterLocalPackAtBoot(PlayerFontLoader.LocalConfigDataRoot(), 0);
     }
 
+    // One application for the whole run, as the program has one (per-test isolation would make a new
+    // application for each dispatch, dropping the player's windows, timers and font pack between them).
     private static HeadlessUnitTestSession _session;
 
     /// <summary>Runs <paramref name="action"/> on the UI thread of a headless application.</summary>
     public static Task<T> OnUi<T>(Func<T> action)
     {
-        _session ??= HeadlessUnitTestSession.StartNew(typeof(TestApp));
+        _session ??= HeadlessUnitTestSession.StartNew(typeof(TestApp), AvaloniaTestIsolationLevel.PerAssembly);
         return _session.Dispatch(action, CancellationToken.None);
     }
 
     /// <summary>Runs the asynchronous <paramref name="action"/> on the UI thread of a headless application.</summary>
     public static Task<T> OnUiAsync<T>(Func<Task<T>> action)
     {
-        _session ??= HeadlessUnitTestSession.StartNew(typeof(TestApp));
+        _session ??= HeadlessUnitTestSession.StartNew(typeof(TestApp), AvaloniaTestIsolationLevel.PerAssembly);
         return _session.Dispatch(action, CancellationToken.None);
     }
 
