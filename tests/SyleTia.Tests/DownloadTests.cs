@@ -36,12 +36,16 @@ public class DownloadTests
         TestSetup.UseSettings(server.Root, s => { s.IDCompte = 3; s.IDSite = 4; s.ImmatDevice = "AA-BB-CC-DD-EE-FF"; });
         await TestSetup.OnUiAsync(() => new App().EnsureStorageReadyAsync());
 
-        await DownloadManager.BufferScreens(2);
-
         // ToLocalPath gives the file's place under the data root (the folder holding the player's data folder).
         string local = Path.Combine(Path.GetDirectoryName(AppContextParams.BelvarioPlayerDataFolder), (server.Root + "media/pic.png").ToLocalPath());
         Assert.StartsWith(AppContextParams.BelvarioPlayerDataFolder, local);
-        await WaitFor(() => File.Exists(local) && new FileInfo(local).Length == Picture.Length, () => string.Join(" ", server.Received.Select(r => r.Path)));
+        // On the UI thread, as the main view and the Config view call it.
+        await TestSetup.OnUiAsync(async () =>
+        {
+            await DownloadManager.BufferScreens(2);
+            await WaitFor(() => File.Exists(local) && new FileInfo(local).Length == Picture.Length, () => string.Join(" ", server.Received.Select(r => r.Path)));
+            return 0;
+        });
         Assert.Equal(Picture, File.ReadAllBytes(local));
         var rows = await SQLiteDownloads.SelectAllAsync();
         Assert.Contains(rows, r => (r.SPath ?? "").Contains("pic.png"));
