@@ -1,45 +1,31 @@
-using System.Reflection;
-using LorsaRo.DTO.DigitalSignage;
 using SyleTia.Classes;
+using SyleTia.Classes.Helper;
 
 namespace SyleTia.Tests;
 
 public class MainDisplayTests
 {
-    private const string Layout = "<html><body style=\"width:100px;height:100px;\"><div id=\"mainpubliccontent\"></div></body></html>";
-
-    /// <summary>The main view's poll of the screen list (GetCurrentScreenToDisplayFromHandler, private).</summary>
-    private static Task<ContentToDisplay> Poll(MainView view) =>
-        (Task<ContentToDisplay>)typeof(MainView).GetMethod("GetCurrentScreenToDisplayFromHandler", BindingFlags.NonPublic | BindingFlags.Instance)
-            .Invoke(view, new object[] { 0, null });
+    private const string Properties = "InterfaceName=s1&LNG=fr";
 
     [Fact]
     public async Task ScreenList_IsShownAndPersisted_AndAnErrorAnswerFallsBackToIt()
     {
-        bool serverFails = false;
-        using var server = new LoopbackServer((req, _) => req.Url.AbsolutePath.EndsWith("/GetPublicScreenList", StringComparison.OrdinalIgnoreCase)
-            ? (200, serverFails
-                ? "[{\"Properties\":\"\",\"Content\":\"||ERRKO\"}]"
-                : System.Text.Json.JsonSerializer.Serialize(new[] { new ContentToDisplay { Properties = "InterfaceName=s1&LNG=fr", Content = Layout } }))
-            : (404, ""));
-        TestSetup.UseSettings(server.Root, s => { s.IDCompte = 3; s.IDSite = 4; s.ImmatDevice = "AA-BB-CC-DD-EE-FF"; });
-        string screenJson = Path.Combine(AppContextParams.BelvarioPlayerDataFolder, "screen.json");
-
-        var (first, fallback) = await TestSetup.OnUiAsync(async () =>
+        string shown, data;
+        await using (var screen = await PlayerScreen.ShowAsync("", Properties, (_, _) => (404, null)))
         {
-            var view = new MainView();
-            var shown = await Poll(view);
-            view.StrCurrentScreen = shown;
-            for (int i = 0; i < 100 && !File.Exists(screenJson); i++)
-                await Task.Delay(50);
-            serverFails = true;
-            return (shown, await Poll(view));
-        });
+            string screenJson = Path.Combine(AppContextParams.BelvarioPlayerDataFolder, "screen.json");
+            shown = (await screen.WaitForAsync(w => w.StrCurrentScreen)).Content;
+            await screen.WaitForAsync(_ => File.Exists(screenJson) && File.ReadAllText(screenJson).Contains("InterfaceName=s1") ? screenJson : null);
+            data = SettingsHelper.AppSettings.dataLocation;
+        }
 
-        Assert.Equal(Layout, first.Content);
-        Assert.Equal("InterfaceName=s1&LNG=fr", first.Properties);
-        Assert.True(File.Exists(screenJson));
-        Assert.Equal(Layout, fallback.Content);
-        Assert.Equal(first.Properties, fallback.Properties);
+        // The player started again, on the same data, while the server answers its screen list with the error marker.
+        await using var again = await PlayerScreen.ShowAsync("", "", (_, _) => (404, null), s => s.dataLocation = data,
+            "[{\"Properties\":\"\",\"Content\":\"||ERRKO\"}]");
+        var fallback = await again.WaitForAsync(w => w.StrCurrentScreen);
+
+        Assert.Contains("mainpubliccontent", shown);
+        Assert.Equal(shown, fallback.Content);
+        Assert.Equal(Properties, fallback.Properties);
     }
 }

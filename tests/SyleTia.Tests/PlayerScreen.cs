@@ -40,13 +40,14 @@ public sealed class PlayerScreen : IAsyncDisposable
 
     /// <param name="widgets">The widgets' HTML, put in a 1200×580 zone of a 1280×720 layout.</param>
     /// <param name="answer">Answers the other requests (path, body): null for a 404.</param>
+    /// <param name="screenList">The server's answer to the screen list, when not the layout with the widgets.</param>
     public static async Task<PlayerScreen> ShowAsync(string widgets, string properties, Func<string, string, (int, byte[])> answer,
-        Action<LorsaRo.Models.Shared.SELNONORAppSettings> settings = null)
+        Action<LorsaRo.Models.Shared.SELNONORAppSettings> settings = null, string screenList = null)
     {
         string layout = "<html><body style=\"width:1280px;height:720px;\"><div id=\"mainpubliccontent\">"
             + "<div id=\"zone1\" style=\"position:absolute;left:40px;top:110px;width:1200px;height:580px;font-size:28px;\">"
             + widgets + "</div></div></body></html>";
-        string screens = JsonSerializer.Serialize(new[] { new ContentToDisplay { Properties = properties, Content = layout } });
+        string screens = screenList ?? JsonSerializer.Serialize(new[] { new ContentToDisplay { Properties = properties, Content = layout } });
         var server = new LoopbackServer((req, body, _) => req.Url.AbsolutePath.EndsWith("/GetPublicScreenList")
             ? (200, System.Text.Encoding.UTF8.GetBytes(screens))
             : answer(req.Url.PathAndQuery, body) is var (status, bytes) && bytes != null ? (status, bytes) : (404, Array.Empty<byte>()));
