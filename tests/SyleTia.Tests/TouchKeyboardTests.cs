@@ -1,58 +1,48 @@
-using System.Reflection;
 using Avalonia;
 using Avalonia.Controls;
-using Avalonia.Headless;
+using Avalonia.Controls.Primitives;
 using Avalonia.Input;
-using Avalonia.Threading;
 using Avalonia.VisualTree;
-using SyleTia.Controls;
 using SyleTia.VirtualKeyboard.Controls;
-using SyleTia.VirtualKeyboard.LogicalKeys;
 
 namespace SyleTia.Tests;
 
 public class TouchKeyboardTests
 {
+    /// <summary>The touch keyboard last opened (it is a popup of its own, with no parent on the screen).</summary>
+    private static FloatingTouchScreenKeyboard _opened;
+
+    static TouchKeyboardTests() => Popup.IsOpenProperty.Changed.AddClassHandler<FloatingTouchScreenKeyboard>((kb, e) =>
+    {
+        if (e.NewValue is true)
+            _opened = kb;
+    });
+
     [Fact]
     public async Task CommentKeyboard_OpensOnScreenNearTheLowerBox_AndItsKeysTypeIntoTheBox()
     {
-        TestSetup.UseSettings("http://127.0.0.1:1/");
+        // A satisfaction widget with its comment box: in the lower part of the 1280×720 screen.
+        await using var screen = await PlayerScreen.ShowAsync("<uc:widget id=\"satisfaction1\" type=\"satisfaction\" showcomment=\"true\"></uc:widget>",
+            "LNG=FR", (_, _) => (404, null));
+        var box = await screen.WaitForAsync(w => PlayerScreen.Find<TextBox>(w).FirstOrDefault(b => b.IsEffectivelyVisible));
+        _opened = null;
 
-        var (typed, keyboardRect) = await TestSetup.OnUi(() =>
+        // The box gets focus, as when touched. (Not by a touch here: a headless window, a popup too, takes the focus
+        // when shown, unlike the desktop's popups, so the keyboard would take the box's focus and close at once.)
+        await TestSetup.OnUi(() => { box.RaiseEvent(new FocusChangedEventArgs(InputElement.GotFocusEvent)); return true; });
+        var keyboard = await screen.WaitForAsync(_ => _opened is { IsOpen: true } kb ? TopLevel.GetTopLevel(kb.Child) : null);
+        var (rect, boxTop) = await TestSetup.OnUi(() =>
         {
-            // A comment box low on a 1280×720 screen: too little room below for the 400-high keyboard.
-            var box = new TextBox { Width = 680, Height = 60 };
-            Canvas.SetLeft(box, 250);
-            Canvas.SetTop(box, 370);
-            var window = new Window { Width = 1280, Height = 720, Content = new Canvas { Children = { box } } };
-            window.Show();
-            window.UpdateLayout();
-
-            // As the satisfaction widget does when its comment box gets focus.
-            var keyboard = new FloatingTouchScreenKeyboard { PlacementTarget = box };
-            KeyboardManager.SetTarget(box);
-            typeof(BelvarioSatisfaction).GetMethod("PlaceTouchKeyboard", BindingFlags.NonPublic | BindingFlags.Static)
-                .Invoke(null, new object[] { keyboard, box });
-            keyboard.IsOpen = true;
-            Dispatcher.UIThread.RunJobs();
-
-            var popupRoot = TopLevel.GetTopLevel(keyboard.Child);
-            popupRoot.UpdateLayout();
-            var topLeft = popupRoot.PointToScreen(new Point(0, 0));
-            var rect = new Rect(topLeft.X, topLeft.Y, popupRoot.Bounds.Width, popupRoot.Bounds.Height);
-
-            var key = popupRoot.GetVisualDescendants().OfType<OnScreenKey>().First(k => k.Key?.DisplayName == "b");
-            var centre = key.TranslatePoint(new Point(key.Bounds.Width / 2, key.Bounds.Height / 2), popupRoot).Value;
-            popupRoot.MouseDown(centre, MouseButton.Left);
-            popupRoot.MouseUp(centre, MouseButton.Left);
-            Dispatcher.UIThread.RunJobs();
-            string text = box.Text;
-            keyboard.IsOpen = false;
-            window.Close();
-            return (text, rect);
+            keyboard.UpdateLayout();
+            var topLeft = keyboard.PointToScreen(new Point(0, 0));
+            return (new Rect(topLeft.X, topLeft.Y, keyboard.Bounds.Width, keyboard.Bounds.Height), box.PointToScreen(new Point(0, 0)).Y);
         });
+        await screen.TouchAsync(await TestSetup.OnUi(() => keyboard.GetVisualDescendants().OfType<OnScreenKey>().First(k => k.Key?.DisplayName == "b")));
+        string typed = await TestSetup.OnUi(() => box.Text);
+        await TestSetup.OnUi(() => { _opened.IsOpen = false; return true; });
 
         Assert.Equal("b", typed);
-        Assert.True(new Rect(0, 0, 1280, 720).Contains(keyboardRect), $"keyboard at {keyboardRect}");
+        Assert.True(boxTop > 360, $"comment box at y = {boxTop}");
+        Assert.True(new Rect(0, 0, 1280, 720).Contains(rect), $"keyboard at {rect}");
     }
 }
