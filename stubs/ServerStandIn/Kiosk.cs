@@ -290,7 +290,7 @@ public static class Kiosk
             var site = SiteOf(ticket.I("IDFSite"));
             int ahead = TicketsAt(ticket.I("IDFSite")).Count(t => t.I("IDTache") == ticket.I("IDTache") && t.I("Statut_Inscription") == Waiting && t.L("IDInscription") < id);
             bool fr = !string.Equals(lng, "EN", StringComparison.OrdinalIgnoreCase);
-            var at = ticket.Date("Date_RDV") is DateTime rdv ? TimeZoneInfo.ConvertTimeBySystemTimeZoneId(rdv.ToUniversalTime(), site.S("TimeZone") ?? "UTC") : Hours.SiteNow(site);
+            var at = Hours.SiteNow(site, ticket.Date("Date_RDV")?.ToUniversalTime());
             return new List<string>
             {
                 AccountOf(ticket.I("IDFCompte")).S("Name") ?? string.Empty,

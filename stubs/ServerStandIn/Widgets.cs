@@ -243,10 +243,12 @@ public static class Widgets
 /// "Exceptions": [{"Date", "Open"?, "Close"?}]) and its time zone.</summary>
 public static class Hours
 {
-    public static DateTime SiteNow(JsonObject site)
+    /// <summary>The site's local time of <paramref name="utc"/>, by default now.</summary>
+    public static DateTime SiteNow(JsonObject site, DateTime? utc = null)
     {
-        try { return TimeZoneInfo.ConvertTimeBySystemTimeZoneId(DateTime.UtcNow, site.S("TimeZone") ?? "UTC"); }
-        catch (TimeZoneNotFoundException) { return DateTime.UtcNow; }
+        DateTime at = utc ?? DateTime.UtcNow;
+        try { return TimeZoneInfo.ConvertTimeBySystemTimeZoneId(at, site.S("TimeZone") ?? "UTC"); }
+        catch (TimeZoneNotFoundException) { return at; }
     }
 
     private static IEnumerable<(TimeSpan Open, TimeSpan Close)> Ranges(IEnumerable<JsonObject> rows) =>
