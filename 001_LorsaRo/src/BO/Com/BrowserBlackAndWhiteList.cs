@@ -71,9 +71,10 @@ namespace LorsaRo.BO.Com
                     return false;
                 }
 
-                // valeurs internes du navigateur (page vide, contenu HTML généré) : passage tel quel
+                // valeurs internes du navigateur (page vide, contenu HTML généré sans liste blanche) : passage tel quel
                 if (urlsent.Equals("about:blank", StringComparison.InvariantCultureIgnoreCase) ||
-                    urlsent.StartsWith("data:text/html;", StringComparison.InvariantCultureIgnoreCase))
+                    (urlsent.StartsWith("data:text/html;", StringComparison.InvariantCultureIgnoreCase)
+                     && (Whitelist is null || Whitelist.Count == 0)))
                 {
                     // These are checked before the scheme filter, which would otherwise refuse
                     // "about" and "data".
