@@ -14,7 +14,7 @@ namespace LorsaRo.Converter
         {
             // Read accepts any format DateTime.Parse understands, so values written by Write read
             // back with seconds set to zero.
-            return DateTime.Parse(reader.GetString());
+            return DateTime.Parse(reader.GetString(), CultureInfo.CurrentCulture, DateTimeStyles.RoundtripKind);
         }
 
         /// <summary>
