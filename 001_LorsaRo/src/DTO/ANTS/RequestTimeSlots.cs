@@ -12,24 +12,24 @@ namespace LorsaRo.DTO.ANTS
         /// Liste des IDs des ANTS MeetingPoint managés par BelvarioBorn
         /// Non nul obligatoire
         /// </summary>
-        private String[] meeting_point_ids { get; set; }
+        public String[] meeting_point_ids { get; set; }
 
         /// <summary>
         /// Debut de la période de recherche
         /// Non nul obligatoire
         /// </summary>
-        private DateTime start_date { get; set; }
+        public DateTime start_date { get; set; }
 
         /// <summary>
         /// Fin de la période de recherche
         /// Non nul obligatoire
         /// </summary>
-        private DateTime end_date { get; set; }
+        public DateTime end_date { get; set; }
 
         /// <summary>
         /// In fine le Motif("PASSPORT_DEMAND" ou "IDENTITY_CARD_DEMAND")
         /// </summary>
-        private string reason { get; set; }
+        public string reason { get; set; }
 
         /// <summary>
         /// In fine « 1 » pour les CNI, « 2 » pour les titres autres : 
@@ -37,7 +37,7 @@ namespace LorsaRo.DTO.ANTS
         /// qui passe en or les valeur > 9. 
         /// documents_number obligatoire pour fonctionner
         /// </summary>
-        private int documents_number { get; set; }
+        public int documents_number { get; set; }
     }
 
 }
