@@ -76,8 +76,15 @@ public class PlaylistElement
     {
         // A null list on either side counts as unequal, even when both are null.
         if (x == null || y == null) return false;
-        // Except uses the element's equality, which this class does not override, so only the same
-        // instances match; duplicates are also ignored, e.g. [a,a,b] against [a,b,b] returns true.
-        return x.Count() == y.Count() && !x.Except(y).Any();
+        // Elements are matched by their serialized content and duplicates are counted, e.g. [a,a,b]
+        // against [a,b,b] returns false.
+        if (x.Count != y.Count) return false;
+        var counts = x.Select(e => JsonConvert.SerializeObject(e)).GroupBy(s => s).ToDictionary(g => g.Key, g => g.Count());
+        foreach (var key in y.Select(e => JsonConvert.SerializeObject(e)))
+        {
+            if (!counts.TryGetValue(key, out var n) || n == 0) return false;
+            counts[key] = n - 1;
+        }
+        return true;
     }
 }
