@@ -49,7 +49,7 @@ namespace LorsaRo.Enums.Printer
         /// <summary>PRINTER_STATUS_USER_INTERVENTION - Une intervention humaine est requise pour l’imprimante</summary>
         PRINTER_STATUS_USER_INTERVENTION = 1048576,
         /// <summary>PRINTER_STATUS_WAITING - Le travail demandé est en attente d'impression sur le poste ou la file d'impression</summary>
-        PRINTER_STATUS_WAITING = 536870912,
+        PRINTER_STATUS_WAITING = 8192,
         /// <summary>PRINTER_STATUS_WARMING_UP - L'imprimante est en cours de démarrage </summary>
         PRINTER_STATUS_WARMING_UP = 65536,
         /// <summary>L'état de l'imprimante est correct </summary>
