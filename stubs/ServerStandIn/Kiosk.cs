@@ -220,7 +220,7 @@ public static class Kiosk
                 int serving = Math.Max(1, counters.Count(c => c["Tasks"] is not JsonArray ts || ts.Any(x => x?.GetValue<int>() == t.I("IDTache"))));
                 int waiting = tickets.Count(x => x.I("IDTache") == t.I("IDTache") && x.I("Statut_Inscription") == Waiting);
                 int expected = (int)Math.Ceiling(waiting * op / (double)serving);
-                return new { DureeAttenteL = Minutes(expected), DureeAttente = (int?)expected, IDFTache = t.I("IDTache"), lblTache = t.Loc("Libelle", p.Lng), Code_Tache = t.S("Code_Tache"), DureeOperationL = (int?)op, DureeOperation = (int?)op };
+                return new { DureeAttenteL = Minutes(expected), DureeAttente = (int?)expected, IDFTache = t.I("IDTache"), lblTache = t.Loc("Libelle", p.Lng), Code_Tache = t.S("Code_Tache"), DureeOperationL = Minutes(op), DureeOperation = (int?)op };
             }));
         });
 

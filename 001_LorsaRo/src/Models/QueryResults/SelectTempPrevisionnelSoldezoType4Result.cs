@@ -10,7 +10,7 @@ namespace LorsaRo.Models.QueryResults
         public int IDFTache { get; set; }
         public string? lblTache { get; set; }
         public string? Code_Tache { get; set; }
-        public int? DureeOperationL { get; set; }
+        public string? DureeOperationL { get; set; }
         public int? DureeOperation { get; set; }
     }
 }
