@@ -5,7 +5,7 @@ namespace LorsaRo.Structs
     /// </summary>
     public struct WebCookies
     {
-        public const string NET_SessionIDName = "ASP.NET_SessionID";
+        public const string NET_SessionIDName = "ASP.NET_SessionId";
         public const string BelvarioDeviceIdentity = "BelvarioDeviceIdentity";
 
         public const string cookienameIDCompte = "ckBratavexIDCompte";
