@@ -24,7 +24,7 @@ namespace LorveRia.Controller
                     // The content type returned by the server replaces this default. On failure,
                     // base64 is empty and the whole HTML is abandoned.
                     var type = "image/png";
-                    string str_uri_img = uri.ToString();
+                    string str_uri_img = uri.OriginalString;
                     var (base64, contentType) = await GetImageBase64(str_uri_img, type);
                     type = contentType;
 
