@@ -86,8 +86,8 @@ namespace LorveRia.Controller
                     {
                         string cleanNumber = ExtensionString.CleanedPhoneNumber(System.Convert.ToString(mobObj), "FR", out string  countrycodemob, out bool isValid);
                         // When both numbers are present, the mobile's country code overwrites the
-                        // landline's, even when the mobile's code is empty.
-                        countrycode = string.IsNullOrWhiteSpace(countrycodemob) ? null : countrycodemob;
+                        // landline's, unless the mobile's code is empty.
+                        countrycode = string.IsNullOrWhiteSpace(countrycodemob) ? countrycode : countrycodemob;
                         mob = cleanNumber;
                     }
                 }

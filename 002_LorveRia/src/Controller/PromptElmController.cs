@@ -165,8 +165,8 @@ namespace LorveRia.Controller
                     if (meta.TryGetValue("AK_Mob", out object mobJk))
                     {
                         mob = ExtensionString.CleanedPhoneNumber(Convert.ToString(mobJk), "FR", out string countryCodeMobj, out bool isValidPhoneNumber);
-                        // Idem for AK_Mob.
-                        countrycode = !string.IsNullOrWhiteSpace(countryCodeMobj) ? countryCodeMobj : null;
+                        // Idem for AK_Mob; an empty code keeps the landline's.
+                        countrycode = !string.IsNullOrWhiteSpace(countryCodeMobj) ? countryCodeMobj : countrycode;
                     }
 
                 }
