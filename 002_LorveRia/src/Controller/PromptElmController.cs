@@ -56,7 +56,7 @@ namespace LorveRia.Controller
                     FieldLabel = FieldLabel,
                     FieldName = FieldName,
                     Type = Type,
-                    Required = required.Equals("true", StringComparison.InvariantCultureIgnoreCase),
+                    Required = string.Equals(required, "true", StringComparison.InvariantCultureIgnoreCase),
                     AllStr = item.InnerHtml
                 };
 
