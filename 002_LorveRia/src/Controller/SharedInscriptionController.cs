@@ -177,7 +177,7 @@ namespace LorveRia.Controller
                 var startDate = TimeSpan.FromHours(Math.Abs(min));
                 var endDate = TimeSpan.FromHours(max);
                 //entre min & max
-                res = string.Format(UsefullCommon.GetResourcesInscription("ProblemeConfirmationRDV", culture), startDate.ToString(@"h\:mm", culture), endDate.ToString(@"h\:mm", culture), max < 0 ? UsefullCommon.GetResourcesInscription("Avant", culture) : UsefullCommon.GetResourcesInscription("Apres", culture), PrintTitle);
+                res = string.Format(UsefullCommon.GetResourcesInscription("ProblemeConfirmationRDV", culture), ((int)Math.Abs(startDate.TotalHours)).ToString(culture) + startDate.ToString(@"\:mm", culture), ((int)Math.Abs(endDate.TotalHours)).ToString(culture) + endDate.ToString(@"\:mm", culture), max < 0 ? UsefullCommon.GetResourcesInscription("Avant", culture) : UsefullCommon.GetResourcesInscription("Apres", culture), PrintTitle);
             }
             return res;
         }
