@@ -55,6 +55,10 @@ namespace LorveRia.Fonts
                 var result = new FontCatalogMetadata();
                 using (var doc = JsonDocument.Parse(text))
                 {
+                    if (doc.RootElement.ValueKind != JsonValueKind.Object)
+                    {
+                        return result;
+                    }
                     // A non-string default is ignored rather than reported.
                     if (doc.RootElement.TryGetProperty("default", out var def)
                         && def.ValueKind == JsonValueKind.String)
@@ -118,7 +122,7 @@ namespace LorveRia.Fonts
 
         private static string Str(JsonElement o, string prop)
         {
-            return o.TryGetProperty(prop, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : null;
+            return o.ValueKind == JsonValueKind.Object && o.TryGetProperty(prop, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : null;
         }
 
         /// <summary>Complète une entrée avec les indications éditoriales du catalogue, si la famille y figure.</summary>
