@@ -150,9 +150,9 @@ namespace LorveRia.Fonts
                 if (nameId != NameFamily && nameId != NameTypographicFamily) continue;
                 string s = r.StringAt(strOffset + offset, length, platformId, encodingId);
                 if (string.IsNullOrEmpty(s)) continue;
-                // A typographic family always wins, even if a legacy family record came first;
-                // among legacy records only the first non-empty one is kept.
-                if (nameId == NameTypographicFamily) info.FamilyName = s;
+                // The first non-empty typographic family always wins, even if a legacy family record
+                // came first; among legacy records only the first non-empty one is kept.
+                if (nameId == NameTypographicFamily) { if (string.IsNullOrEmpty(info.FamilyName)) info.FamilyName = s; }
                 else if (family == null) family = s;
             }
             if (string.IsNullOrEmpty(info.FamilyName)) info.FamilyName = family ?? string.Empty;
