@@ -258,9 +258,9 @@ namespace LorveRia.Fonts
             }
             verdict.Extension = extension;
 
-            // The file must appear in the catalogue as a TTF or WOFF2 name; its owning family
-            // decides which account folder is used, not the requested account.
-            FontFamilyEntry famille = catalog == null ? null : catalog.Families.FirstOrDefault(fam => fam.Faces.Any(face => string.Equals(face.TtfFile, demande, StringComparison.OrdinalIgnoreCase) || string.Equals(face.Woff2File, demande, StringComparison.OrdinalIgnoreCase)));
+            // The file must appear in the catalogue as a TTF or WOFF2 name of a family owned by
+            // the requested account; that family decides which account folder is used.
+            FontFamilyEntry famille = catalog == null ? null : catalog.Families.FirstOrDefault(fam => fam.OwnerAccountId == compteDemande && fam.Faces.Any(face => string.Equals(face.TtfFile, demande, StringComparison.OrdinalIgnoreCase) || string.Equals(face.Woff2File, demande, StringComparison.OrdinalIgnoreCase)));
             if (famille == null)
             {
                 verdict.Reason = "fichier absent du catalogue";
