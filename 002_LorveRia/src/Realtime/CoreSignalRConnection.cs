@@ -304,8 +304,10 @@ namespace LorveRia.Realtime
             try
             {
                 // No token here, so the wait cannot be cut short. A StopAsync issued meanwhile is
-                // only seen in the StartAsync loop condition after the first attempt.
+                // seen right after the wait, and no restart follows.
                 await Task.Delay(_options.ReconnectDelay).ConfigureAwait(false);
+                lock (_gate) userStopped = _userStopped || _disposed;
+                if (userStopped) return;
                 await StartAsync().ConfigureAwait(false);
             }
             catch (Exception ex)
