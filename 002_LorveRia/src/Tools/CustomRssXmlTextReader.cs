@@ -66,7 +66,7 @@ namespace LorveRia.Tools
         {
             // Expects the full weekday name, so the short French day names are expanded first,
             // e.g. "dim 19/11/2017 - 17:15" becomes "dimanche 19/11/2017 - 17:15".
-            string DateLastFormat = "dddd, dd/MM/yyyy - HH:mm";
+            string DateLastFormat = "dddd dd/MM/yyyy - HH:mm";
             var frenchCulture = new CultureInfo("fr-FR");
 
                 //DAY REPLACE
@@ -118,7 +118,7 @@ namespace LorveRia.Tools
             }
             catch(Exception ex)
             {
-                Controller.ErrorController.ManagedMailError(ex, "CustomRssXmlTextReader.TryToParseRSSdate XML"+elementDateRSS.OuterXml);
+                Controller.ErrorController.ManagedMailError(ex, "CustomRssXmlTextReader.TryToParseRSSdate XML"+elementDateRSS?.OuterXml);
                 publicationDate = new DateTime(2011, 1, 1);
             }
             return publicationDate;
@@ -172,10 +172,6 @@ namespace LorveRia.Tools
                     if (DateTimeAlt.HasValue)
                     {
                         publicationDate = DateTimeAlt.Value;
-                        // Moves the reader past the current element after a date in the French
-                        // site format; the existing note says this must stay, since otherwise
-                        // reading moves on to the following element.
-                        ReadOuterXml();//sinon passage à l'element suivant...brutal... ne pas retirer
                     }
                     // Runs only when the French site format did not match, and tries the "ddd MMM
                     // dd HH:mm:ss Z yyyy" layout with the current culture.
