@@ -240,7 +240,7 @@ namespace LorveRia.Web
 
                     // Path.GetDirectoryName yields backslashes on Windows, which are turned back
                     // into URL slashes.
-                    string Str = srvuri.GetLeftPart(UriPartial.Authority) + Path.GetDirectoryName(srvuri.AbsolutePath)?.Replace('\\', '/');
+                    string Str = srvuri.GetLeftPart(UriPartial.Authority) + Path.GetDirectoryName(Path.GetDirectoryName(srvuri.AbsolutePath))?.Replace('\\', '/');
                     if (!List.Contains(Str))
                     {
                         List.Add(Str);
@@ -283,7 +283,7 @@ namespace LorveRia.Web
 
                 using (var ftp = ConnectFtp(ftpURL, userName, password))
                 {
-                    return ftp.FileExists(srvuri.AbsolutePath);
+                    return ftp.FileExists(Uri.UnescapeDataString(srvuri.AbsolutePath));
                 }
             }
             catch
@@ -300,7 +300,7 @@ namespace LorveRia.Web
 
                 using (var ftp = ConnectFtp(ftpURL, userName, password))
                 {
-                    ftp.DeleteFile(srvuri.AbsolutePath);
+                    ftp.DeleteFile(Uri.UnescapeDataString(srvuri.AbsolutePath));
                     return true;
                 }
             }
@@ -321,7 +321,7 @@ namespace LorveRia.Web
 
                 using (var ftp = ConnectFtp(ftpURL, userName, password))
                 {
-                    ftp.Rename(srvuri.AbsolutePath, "/" + destDir);
+                    ftp.Rename(Uri.UnescapeDataString(srvuri.AbsolutePath), "/" + destDir);
                     return true;
                 }
             }
@@ -537,7 +537,7 @@ namespace LorveRia.Web
                     myFcard = await GetHTTPResponseFileDownloadAsync(srvURL, UserName, Password, FileName, cancellationToken);
                 }
 
-                if (myFcard == null) return -4;
+                if (myFcard == null || (!isFTP && myFcard.Length == 0)) return -4;
 
                 // 6. Write to temp
                 string tempdir = LocalDirectory + "_temp";
