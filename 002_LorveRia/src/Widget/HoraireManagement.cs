@@ -66,6 +66,7 @@ namespace LorveRia.Widget
             if (dv.Rows.Count > 0)
             {
                 Dictionary<int, string> horairesMap = new Dictionary<int, string>();
+                string previousDateException = null;
                 int previousJour = 0;
                 int jour = 0;
                 for (int i = 0; i < dv.Rows.Count; i++)
@@ -75,6 +76,8 @@ namespace LorveRia.Widget
                     bool isException = dv.Rows[i]["Cas"].ToString().StartsWith("Exception", StringComparison.InvariantCultureIgnoreCase);
                     if (isException && !horairesMap.ContainsKey(0))
                     { // for storing exception (since Jour is equal to 0 for all)
+                        // Sentinel key 8 flushes the last regular day range before the exceptions.
+                        horairesMap.Add(8, "dummyday");
                         horairesMap.Add(0, "ExceptionMarker");
                     }
                     jour = Convert.ToInt16(dv.Rows[i]["Jour"]);
@@ -82,7 +85,9 @@ namespace LorveRia.Widget
                     {
                         // Exception days are stored under negative keys so they never collide with
                         // weekday keys.
-                        jour *= -1;
+                        string dateKey = dv.Rows[i]["Date_Exception"].ToString();
+                        jour = (previousJour < 0 && dateKey == previousDateException) ? previousJour : -(i + 1);
+                        previousDateException = dateKey;
                     }
                     string ouverture = UseFullItems.DisplayHourMinute(dv.Rows[i]["Ouverture"]).Replace(":", sourceSeparator);
                     string fermeture = UseFullItems.DisplayHourMinute(dv.Rows[i]["Fermeture"]).Replace(":", sourceSeparator);
