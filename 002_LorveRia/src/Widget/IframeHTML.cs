@@ -41,7 +41,7 @@ public static class IframeHTML
             // Numbers go through InvariantCulture so a comma decimal separator never ends up in
             // the CSS; url and scrolling are inserted unencoded.
             intf += String.Format("<iframe name=\"iframe_name\" frameborder=\"0\" scrolling=\"{3}\" src=\"{0}\" style=\"top:{1}px;left:{2}px;width:1280px;height:1280px;position:absolute;overflow:hidden;\">", url, OffsetY.ToString(CultureInfo.InvariantCulture), OffsetX.ToString(CultureInfo.InvariantCulture), scrolling);
-            intf += "</iframe></ div>";
+            intf += "</iframe></div>";
         }
         else
         {
