@@ -243,7 +243,7 @@ public static class MBInstagram
 
         string recentUrl = GraphApiBase + "/" + hashtagId + "/recent_media" +
             "?user_id=" + Uri.EscapeDataString(token.InstagramUserId) +
-            "&fields=id,media_url,caption,timestamp,permalink" +
+            "&fields=id,media_type,media_url,caption,timestamp,permalink" +
             "&limit=" + limit +
             "&access_token=" + Uri.EscapeDataString(token.AccessToken);
 
