@@ -164,7 +164,7 @@ namespace LorveRia.Widget
             XmlNodeList lsnloc = xmlConditions.SelectNodes("weatherdata/location");
             try
             {
-                if (lsnloc != null)
+                if (lsnloc.Count > 0)
                 {
                     XmlNode ndloc = lsnloc[0];
 
