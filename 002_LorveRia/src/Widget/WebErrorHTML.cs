@@ -19,7 +19,7 @@ namespace LorveRia.Widget
             // A blank label means no retry button is shown.
             string retryButton = string.IsNullOrWhiteSpace(retryLabel)
                 ? string.Empty
-                : "<button onclick=\"location.href='" + safeUrl + "'\">" + Escape(retryLabel) + "</button>";
+                : "<button onclick=\"location.href='" + Escape((url ?? string.Empty).Replace("\\", "\\\\").Replace("'", "\\'")) + "'\">" + Escape(retryLabel) + "</button>";
             string technical = retryEverySeconds > 0
                 ? "<p class=\"tech\">" + safeUrl + " &middot; " + (retryEverySeconds / 60).ToString() + " min</p>"
                 : "<p class=\"tech\">" + safeUrl + "</p>";
