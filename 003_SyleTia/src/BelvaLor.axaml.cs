@@ -33,6 +33,10 @@ namespace SyleTia
         // (fire-and-forget) abandonne alors la pose du fond décodé.
         volatile bool _screenKilled;
 
+        // Incrémenté par KillOldScreen : un décode lancé pour un écran précédent
+        // ne pose pas son fond sur l'écran suivant.
+        volatile int _screenGeneration;
+
         public BelvaLor()
         {
             InitializeComponent();
@@ -156,6 +160,7 @@ namespace SyleTia
             // Set first so any background decode still in flight abandons its result instead of
             // placing it on the screen being removed.
             _screenKilled = true;
+            _screenGeneration++;
 
             MemoryDiagnostics.MarkNativeHeap("KillOldScreen.in");
 
@@ -201,6 +206,7 @@ namespace SyleTia
         public async Task SetBackGroundImageAsync(string bckImgLoc)
         {
             PlayerErrorHelper.WriteLogInfo($"BelvaLor.SetBackGroundImageAsync >>> bckImgLoc='{bckImgLoc}'");
+            int generation = _screenGeneration;
             try
             {
                 MainView? mw = WindowHelper.GetMainView();
@@ -233,7 +239,7 @@ namespace SyleTia
 
                 // Checked after the awaited decode: KillOldScreen may have run meanwhile, so the
                 // fresh bitmap is released here instead of being shown on a torn-down screen.
-                if (_screenKilled)
+                if (_screenKilled || generation != _screenGeneration)
                 {
                     PlayerErrorHelper.WriteLogInfo("BelvaLor.SetBackGroundImageAsync écran démonté pendant le décode — bitmap libéré, pose abandonnée (AUD-07)");
                     if (background != null && !BitmapMemoryCache.IsCached(background))
