@@ -17,6 +17,7 @@ public class BackgroundColorAnimator
 {
     private Animation _animation;
     private CancellationTokenSource _cts;
+    private int _startPending;
 
     /// <summary>Control currently being animated.</summary>
     public Control Target { get; private set; }
@@ -42,11 +43,13 @@ public class BackgroundColorAnimator
         // Stays null until the posted work runs; a reader on the calling thread may still see null
         // right after Start returns.
         AnimatedBrush = null;
+        _startPending++;
 
         // Runs on the UI thread: the target's background is replaced by a SolidColorBrush
         // of our own, whose Color is then animated.
         Dispatcher.UIThread.Post(() =>
         {
+            _startPending--;
             SolidColorBrush brush;
             switch (target)
             {
@@ -142,7 +145,7 @@ public class BackgroundColorAnimator
     public void Stop()
     {
         // Also makes a second Stop a no-op once the posted reset has run.
-        if (_cts is null)
+        if (_cts is null && _startPending == 0)
             return;
 
         // The cancel is posted, so the animation may still run briefly after Stop returns.
