@@ -386,7 +386,11 @@ namespace SyleTia.Classes.Behavior
             {
                 StopCompositionAcquire();
                 ScrollerDiag.Log($"[MARQUEE#{_instanceId}] composition visual indispo (~3 s) → repli RAF");
-                TrySubscribeToLoop(); // fallback RenderFrameLoop
+                if (!TrySubscribeToLoop() && !_attachHookPending) // fallback RenderFrameLoop
+                {
+                    _attachHookPending = true;
+                    _container.AttachedToVisualTree += OnContainerAttached;
+                }
             }
         }
 
@@ -414,13 +418,18 @@ namespace SyleTia.Classes.Behavior
                     if (visual == null)
                     {
                         ScrollerDiag.Log($"[MARQUEE#{_instanceId}] composition visual perdu en boucle → repli RAF");
-                        if (_running && !_disposed)
-                            TrySubscribeToLoop();
+                        if (_running && !_disposed && !TrySubscribeToLoop() && !_attachHookPending)
+                        {
+                            _attachHookPending = true;
+                            _container.AttachedToVisualTree += OnContainerAttached;
+                        }
                         return;
                     }
                     _compVisual = visual;
 
                     RecomputeStartPos();
+                    _current = _startPos;
+                    ApplyTransform(_current);
                     _endPos = ComputeEndPos();
                     // The distance is container extent plus content extent. Example: a 1920 px
                     // wide container with 3000 px of content at 120 px/s gives 4920 px, a 41 s
