@@ -49,9 +49,12 @@ namespace SyleTia.Classes
 
         public static bool TryGetTrad(string key, out string trad)
         {
-            // The dictionary is obtained outside the lock and mutated below, so concurrent callers
-            // can race on Add and on the file write.
-            var test = CustomTradDic.TryGetValue(key, out trad);
+            // The dictionary is read, mutated and written under the lock, so concurrent callers
+            // do not race on Add or on the file write.
+            bool test;
+            lock (_sync)
+            {
+            test = CustomTradDic.TryGetValue(key, out trad);
             try
             {
                 // Missing keys are looked up in the public-caller resources first, then the
@@ -74,6 +77,7 @@ namespace SyleTia.Classes
             catch (Exception ex)
             {
                 PlayerErrorHelper.SendError($"TryGetTrad ERROR key {key} found {test}", ex);
+            }
             }
 
             // Returns the result of the first lookup, so a key resolved from resources still
