@@ -467,6 +467,7 @@ public static class DownloadManager
                     // A size mismatch with the DB resets the size to -2, so the entry is not
                     // reported as a usable local copy unless the server check below succeeds.
                     retour.CuRfilesize = -2;
+                    lastCheck = DummyDate;
                 }
             }
         }
@@ -552,8 +553,9 @@ public static class DownloadManager
                 //Impossible du telecharger
                 retour.CuRlastmodif = DummyDate;
                 // Size -1 marks the server as unreachable. DownloadServerResource refuses to start
-                // when the size is -1, so an existing local file keeps being served.
-                retour.CuRfilesize = -1;
+                // when the size is -1, so an existing local file keeps being served. A local
+                // file whose size differs from the DB keeps -2 and is not served.
+                retour.CuRfilesize = retour.CuRfilesize == -2 && retour.CurFileExist ? -2 : -1;
                 retour.CurFileExist = File.Exists(filefullpath);
                 retour.CurForceUpdate = false;
             }
