@@ -25,7 +25,7 @@ public static class UiReaderExtension
             string[] results = stylestring.Split(';');
             foreach (string word in results)
             {
-                string[] keyValue = word.Split(':');
+                string[] keyValue = word.Split(new[] { ':' }, 2);
                 if (keyValue.Length > 1)
                 {
                     // Keys are trimmed and lower-cased; values are kept untrimmed, so their
