@@ -311,6 +311,8 @@ namespace SyleTia.Classes.Helper
             // finally block, even if a measure throws.
             tb.MaxWidth = double.PositiveInfinity;
             tb.MaxHeight = double.PositiveInfinity;
+            double parentHeight = tb.Height;
+            tb.Height = double.NaN;
             try
             {
                 double availW = widthBounded ? maxWidth : double.PositiveInfinity;
@@ -371,6 +373,7 @@ namespace SyleTia.Classes.Helper
             {
                 tb.MaxWidth = parentMaxWidth;
                 tb.MaxHeight = parentMaxHeight;
+                tb.Height = parentHeight;
                 // Le Measure a ete fait avec MaxWidth infini : on force une nouvelle mesure
                 // a la boite reelle pour ne pas garder la mesure de l'etape intermediaire.
                 tb.InvalidateMeasure();
@@ -463,6 +466,8 @@ namespace SyleTia.Classes.Helper
             double parentMaxHeight = tc.MaxHeight;
             tc.MaxWidth = double.PositiveInfinity;
             tc.MaxHeight = double.PositiveInfinity;
+            double parentHeight = tc.Height;
+            tc.Height = double.NaN;
 
             try
             {
@@ -492,6 +497,7 @@ namespace SyleTia.Classes.Helper
                 // infinite limits.
                 tc.MaxWidth = parentMaxWidth;
                 tc.MaxHeight = parentMaxHeight;
+                tc.Height = parentHeight;
             }
         }
 
