@@ -155,6 +155,8 @@ namespace SyleTia.Classes.Helper
             // cannot continue.
             st.IsCapturing = false;
             st.LastPointerPos = null;
+            // A new press stops any running inertia animation.
+            st.AnimationToken++;
         }
 
         private static void OnPointerMoved(object? sender, PointerEventArgs e) {
@@ -209,7 +211,7 @@ namespace SyleTia.Classes.Helper
             var ms = (now - st.PrevTime).TotalSeconds;
             // Two moves with the same timestamp would divide by zero, so the previous sample is
             // kept instead.
-            if (ms > 0.0) {
+            if (ms > 0.0 && pos != last) {
                 st.Velocity = (pos.X - st.PrevX) / ms; // px/sec
                 st.PrevTime = now;
                 st.PrevX = pos.X;
