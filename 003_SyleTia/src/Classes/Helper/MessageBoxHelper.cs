@@ -62,7 +62,7 @@ namespace SyleTia.Classes.Helper
 
                 // Timeout reached: the box is closed by hand and the caller gets defaultResult,
                 // not whatever the closed box task later reports.
-                TryCloseBox(box);
+                await Avalonia.Threading.Dispatcher.UIThread.InvokeAsync(() => TryCloseBox(box));
                 return defaultResult;
             }
             catch (Exception ex)
