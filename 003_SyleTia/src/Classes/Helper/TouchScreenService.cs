@@ -90,12 +90,20 @@ namespace SyleTia.Classes.Helper
         }
 
         /// <summary>
-        /// Display changes rebuild the list from scratch, so every IsTouch flag learned so far is
-        /// reset to false and that state is saved.
+        /// Display changes rebuild the list from the present screens, keeping the IsTouch flags
+        /// learned so far, and that state is saved.
         /// </summary>
         private void HostWindow_ScreensChanged(object? sender, EventArgs e)
         {
-            PopulateScreens();
+            Avalonia.Threading.Dispatcher.UIThread.Invoke(() =>
+            {
+                var all = _hostWindow.Screens?.All;
+                if (all == null || all.Count == 0) return;
+                var present = all.Select(s => (Name: ScreenKey(s), IsPrimary: s.IsPrimary)).ToList();
+                var reconciled = Reconcile(present, Screens.ToList());
+                Screens.Clear();
+                foreach (var si in reconciled) Screens.Add(si);
+            });
             SaveToJson();
         }
 
