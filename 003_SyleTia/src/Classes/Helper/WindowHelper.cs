@@ -775,8 +775,8 @@ namespace SyleTia.Classes.Helper
                 return;
             }
 
-            // Show is called on the same instance right after Close.
-            mw.Close();
+            // Show is called on the same instance right after Hide.
+            mw.Hide();
             mw.Show();
             mw.Activate();
         }
