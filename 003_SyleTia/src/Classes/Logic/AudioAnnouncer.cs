@@ -25,6 +25,7 @@ namespace SyleTia.Classes.Logic
         bool                          _talking;
         bool                          _disposed;
         int                           _holdCount;        // > 0 : suspendu
+        int                           _generation;       // incrémenté par Clear : rappels player antérieurs ignorés
         bool                          _idleInHold;       // file vide pendant un hold → reprise à EndHold/Enqueue
         /// <summary>
         /// Static and shared by every instance; SetTalking keeps it balanced by counting only real
@@ -180,12 +181,18 @@ namespace SyleTia.Classes.Logic
             }
         }
 
-        void OnPlayerAdvance() => _uiPost(PlayNextOrFinish);
+        void OnPlayerAdvance() => PostAdvance();
+
+        void PostAdvance()
+        {
+            var gen = Volatile.Read(ref _generation);
+            _uiPost(() => { if (gen == Volatile.Read(ref _generation)) PlayNextOrFinish(); });
+        }
 
         /// <summary>
         /// An error advances like a normal end, so one bad file never stalls the queue.
         /// </summary>
-        void OnPlayerError(string _) => _uiPost(PlayNextOrFinish);  // on enchaîne sur l'élément suivant
+        void OnPlayerError(string _) => PostAdvance();  // on enchaîne sur l'élément suivant
 
         /// <summary>
         /// Vide la file et interrompt : aucun callback déclenché. Sert un remplacement
@@ -202,6 +209,7 @@ namespace SyleTia.Classes.Logic
                 // The state is reset before Stop so a finish callback raised by Stop finds an
                 // empty queue.
                 _player.Stop();
+                Interlocked.Increment(ref _generation);
             }
         }
 
