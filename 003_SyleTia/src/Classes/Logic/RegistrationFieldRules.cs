@@ -38,9 +38,9 @@ namespace SyleTia.Classes.Logic
             var missingRequired = elm.Required && string.IsNullOrWhiteSpace(typedValue);
 
             var invalidPhone = false;
-            // Only the Phone type is checked for format, although IsPhoneType also accepts
-            // TelephoneSMS.
-            if (!string.IsNullOrWhiteSpace(typedValue) && elm.Type == TicketingPromptElement.DataType.Phone.ToString())
+            // Every type accepted by IsPhoneType (Phone and TelephoneSMS) is checked for
+            // format.
+            if (!string.IsNullOrWhiteSpace(typedValue) && IsPhoneType(elm.Type))
             {
                 // countryCode is passed on even when it is null.
                 var sanitized = typedValue!.CleanedPhoneNumber(countryCode!, out _, out var isCorrect);
