@@ -165,9 +165,10 @@ public sealed class WindowsRustDeskLogWatcher : IRustDeskLogWatcher
                     if (currentLog != null)
                     {
                         var lines = await ReadLinesAsync(currentLog).ConfigureAwait(false);
-                        // Unlike the initial scan, a later "Failed to connect" is not taken into
-                        // account here, so any connect line in the file is enough.
-                        if (lines.Any(l => l.Contains("Latency of") || l.Contains("Tested nat type")))
+                        // As in the initial scan, the last match wins: a later "Failed to connect"
+                        // leaves the state disconnected.
+                        var lastState = lines.LastOrDefault(l => l.Contains("Latency of") || l.Contains("Tested nat type") || l.Contains("Failed to connect"));
+                        if (lastState != null && !lastState.Contains("Failed to connect"))
                         {
                             IsConnected = true;
                             OnConnected?.Invoke();
@@ -186,9 +187,12 @@ public sealed class WindowsRustDeskLogWatcher : IRustDeskLogWatcher
                 // Changement de fichier : relecture depuis le début
                 if (logFile != _currentLogFile)
                 {
+                    // A new file is read from the start, so its earlier lines are all processed,
+                    // except the first file found while the portable is stopped, read from its end.
+                    _lastPosition = string.IsNullOrEmpty(_currentLogFile) && !portableRunning
+                        ? new System.IO.FileInfo(logFile).Length
+                        : 0L;
                     _currentLogFile = logFile;
-                    // A new file is read from the start, so its earlier lines are all processed.
-                    _lastPosition = 0L;
                 }
 
                 await ReadNewLinesAsync(logFile, ct).ConfigureAwait(false);
