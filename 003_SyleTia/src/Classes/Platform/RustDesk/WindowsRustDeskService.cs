@@ -698,7 +698,7 @@ public sealed class WindowsRustDeskService : IRustDeskService
                     // is rewritten unchanged. A password containing a quote would produce broken
                     // TOML.
                     content = Regex.Replace(content,
-                        @"password\s*=\s*'[^']*'", "password = '" + password + "'");
+                        @"password\s*=\s*'[^']*'", _ => "password = '" + password + "'");
                     File.WriteAllText(TomlMachinePath, content, Encoding.UTF8);
                
                     OnStatusChanged?.Invoke("RustDesk.toml password mis à jour.");
