@@ -424,14 +424,21 @@ namespace SyleTia.Classes.Platform.Web
             _zoomFactor = factor;
             if (_pageLoaded)
             {
+                if (Math.Abs(_zoomFactor - 1.0) < 0.001)
+                {
+                    _nwv.InvokeScript("document.body.style.zoom = ''")
+                        .ContinueWith(t => PlayerErrorHelper.SendError("WebView2Adapter zoom script failed", t.Exception?.GetBaseException()),
+                                      TaskContinuationOptions.OnlyOnFaulted);
+                    return;
+                }
                 ApplyZoomToCurrentPage();
             }
         }
 
         private void ApplyZoomToCurrentPage()
         {
-            // A factor within 0.001 of 1.0 is not applied, so returning to 1.0 after another zoom
-            // leaves the page's current zoom in place until it navigates.
+            // A factor within 0.001 of 1.0 is not applied here; SetZoomFactor clears the zoom of
+            // a loaded page when the factor returns to 1.0.
             if (Math.Abs(_zoomFactor - 1.0) < 0.001)
             {
                 return;
