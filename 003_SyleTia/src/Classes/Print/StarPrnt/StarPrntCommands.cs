@@ -25,12 +25,12 @@ internal static class StarPrntCommands
     // Paper feed : ESC a n (n = lignes, 0-255)
     public const byte FeedLinesOpcode = 0x61;
 
-    // Cut : ESC d n  (partial = 0x01, full = 0x03)
+    // Cut : ESC d n  (partial = 0x03, full = 0x02)
     public const byte CutOpcode = 0x64;
     /// <summary>
-    /// Both cut values cut only after feeding the paper. 0x01 leaves a tab (partial cut); 0x03 cuts
+    /// Both cut values cut only after feeding the paper. 0x03 leaves a tab (partial cut); 0x02 cuts
     /// fully.
     /// </summary>
-    public const byte CutPartialAfterFeed = 0x01;
-    public const byte CutFullAfterFeed = 0x03;
+    public const byte CutPartialAfterFeed = 0x03;
+    public const byte CutFullAfterFeed = 0x02;
 }
