@@ -73,10 +73,11 @@ public sealed class EidReader
 
         using var buf = new System.IO.MemoryStream();
         int offset = 0;
+        int le = ReadChunk;
         while (offset < MaxFileSize)
         {
             ct.ThrowIfCancellationRequested();
-            var r = await channel.TransmitAsync(BuildReadBinary(offset, ReadChunk), ct).ConfigureAwait(false);
+            var r = await channel.TransmitAsync(BuildReadBinary(offset, le), ct).ConfigureAwait(false);
             if (r.IsSuccess)
             {
                 if (r.Data.Length == 0) break;
@@ -84,6 +85,12 @@ public sealed class EidReader
                 offset += r.Data.Length;
                 // A full block means more may follow, so reading goes on at the new offset.
                 if (r.Data.Length < ReadChunk) break;
+                continue;
+            }
+            // A wrong-length status (6Cxx) gives the exact remaining count, so the block is read again once with it.
+            if ((r.StatusWord & 0xFF00) == 0x6C00 && le == ReadChunk)
+            {
+                le = r.StatusWord & 0xFF;
                 continue;
             }
             // Reading past the end (6B00) and every other error both stop the loop, and bytes
