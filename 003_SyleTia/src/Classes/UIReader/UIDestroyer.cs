@@ -112,10 +112,9 @@ public class UIDestroyer
             if (ctrl is AvaloniaObject avaloniaControl)
             {
                 // Removed from the canvas and from its visual parent. A control with no visual
-                // parent throws here, which the caller catches before moving on to the next
-                // element.
+                // parent left is only removed from the canvas.
                 cvCanvas.Children.Remove(avaloniaControl as Control);
-                (avaloniaControl as Visual).GetVisualParent().RemoveChild(ctrIznull);
+                (avaloniaControl as Visual).GetVisualParent()?.RemoveChild(ctrIznull);
             }
             else
                 cvCanvas.Children.Remove(ctrIznull);
