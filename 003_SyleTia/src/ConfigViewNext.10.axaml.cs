@@ -29,6 +29,19 @@ public partial class ConfigViewNext : UserControl, IMessageBoxHost
         var oldCompte = AppContextParams.IDCompte;
         var oldSite = AppContextParams.IDSite;
         var oldServerRoot = AppContextParams.ServerRoot;
+        // The folder and restart time are checked before FirstCheck writes any setting, so a
+        // refused entry leaves the snapshot above valid for the next try.
+        if (!Directory.Exists(datalocation.Text))
+        {
+            TestRetour.Text = AppResources.Erreur + " " + AppResources.BaddonwloadFolder;
+            return;
+        }
+        if (!DateTime.TryParse(restarttime.TextOrEmpty().Trim(), out _))
+        {
+            TestRetour.Text = AppResources.Erreur + " " + AppResources.RestartTime + " " +
+                              AppResources.Invalide;
+            return;
+        }
         // A failed first check leaves every setting untouched.
         if (!await FirstCheck())
         {
