@@ -70,6 +70,7 @@ public partial class ConfigViewNext : UserControl, IMessageBoxHost
     /// </summary>
     private void OnSectionSelectionChanged(object? sender, SelectionChangedEventArgs e)
     {
+        if (!ReferenceEquals(e.Source, tabPropConf)) return;
         var section = tabPropConf?.SelectedItem as TabItem;
         if (section == null || !section.IsVisible) return;
         // Posted at Loaded priority so the newly selected tab's content is realized before
