@@ -238,7 +238,7 @@ namespace SyleTia
             // Settings are written only after every check has passed, so a refused or failed run
             // leaves the previous proxy and mode on disk.
             SettingsHelper.AppSettings.dataLocation = datalocation.Text;
-            SettingsHelper.AppSettings.ImmatDevice = "AK-$$-MB-00-00-00";
+            SettingsHelper.AppSettings.ImmatDevice = InputTextBoxImmatDevice.TextOrEmpty();
             SettingsHelper.AppSettings.serverProxy = srv;
             SettingsHelper.AppSettings.proxyMode = modeChoisi;
 
