@@ -561,6 +561,15 @@ namespace SyleTia.Controls
             if (_useCompositionClock)
             {
                 _compClockStarted = false; // les aiguilles seront mesurées au premier rendu
+                if (ShowDateWindow)
+                {
+                    Timer_Clock = new DispatcherTimer(DispatcherPriority.Normal)
+                    {
+                        Interval = TimeSpan.FromMilliseconds(500),
+                    };
+                    Timer_Clock.Tick += AnalogTimer_Tick;
+                    Timer_Clock.Start();
+                }
             }
             else if (SmoothMovement)
             {
