@@ -785,7 +785,7 @@ namespace SyleTia.Controls
                             _GetGridData = lstResultatAffichage != null ? lstResultatAffichage.ToDataTable() : null;
                         }
                         // A table with no columns is treated as no data, so UpdateGrid falls back
-                        // to the currently bound table.
+                        // to the last table read.
                         if (_GetGridData != null && _GetGridData.Columns.Count <= 0) { _GetGridData = null; }
                     }
 
@@ -1946,9 +1946,10 @@ namespace SyleTia.Controls
             // This is captured before the fallback above. Ticket tracking and the empty message
             // only react to data actually read from the server, never to the reused table.
             var fromServer = DataFromSource != null;
-            // When the fetch returned null, the table already bound to the grid is reused, so a
+            if (fromServer) _lastSourceData = DataFromSource;
+            // When the fetch returned null, the last table read from the source is reused, so a
             // failed read keeps the last data on screen instead of blanking it.
-            DataFromSource ??= GridDisplayData.ItemsSource is DataView view ? view.Table : null;
+            DataFromSource ??= _lastSourceData ?? (GridDisplayData.ItemsSource is DataView view ? view.Table : null);
             if (DataFromSource is null) return;
 
             OnDataInSourceChange(this, new GridChangeEventArgs(DataFromSource));
@@ -2058,7 +2059,7 @@ namespace SyleTia.Controls
 
             // Typed non-waiting grids drop the cache after every page, so each tick queries the
             // server again. The cache is null only on failure, when the fallback above keeps the
-            // bound table.
+            // last table read.
             if (!IsUserQuery && _GetGridData != null
                 && GridStrongType != "waitingpeoplepublic")
             {
@@ -2067,6 +2068,7 @@ namespace SyleTia.Controls
         }
 
         private int _shownPageIndex = -1;
+        private DataTable? _lastSourceData;
 
         // >0 : un cycle de rafraîchissement est en cours (un MajGrid peut durer plusieurs
         // ticks du DispatcherTimer) ; un seul cycle à la fois.
@@ -2130,6 +2132,7 @@ namespace SyleTia.Controls
             _columnIndents.Clear();
             _indentsSource = null;
             _knownTickets = null;
+            _lastSourceData = null;
         }
 
         /// <summary>
