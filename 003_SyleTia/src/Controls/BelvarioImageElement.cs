@@ -215,7 +215,7 @@ public class BelvarioImageElement : BelvarioScrollableElement, IDisposable
             // The last-played record is keyed by the path relative to the data folder.
             var imgPath = imgpath.Replace($"{AppContextParams.RootDataFolder}{Path.DirectorySeparatorChar}",
                 string.Empty);
-            await SQLiteDownloads.UpdateLastPlayed(imgPath).ConfigureAwait(false);
+            await SQLiteDownloads.UpdateLastPlayed(imgPath);
         }
 
         // If this element was killed while the resource was fetched, skip the UI work.
