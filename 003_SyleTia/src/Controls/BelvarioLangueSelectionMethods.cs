@@ -167,8 +167,8 @@ internal partial class BelvarioLangueSelection : BelvarioScrollableElement
                 FontFamily = CssFontFamily,
                 Foreground = CssFontColor.ToSolidColorBrush(),
                 TextWrapping = TextWrapping.Wrap,
-                MaxWidth = btn.Width,
-                MaxHeight = Math.Max(0, Height - img.MaxHeight * 1.05),
+                MaxWidth = double.IsNaN(btn.Width) ? double.PositiveInfinity : btn.Width,
+                MaxHeight = double.IsNaN(Height) ? double.PositiveInfinity : Math.Max(0, Height - img.MaxHeight * 1.05),
                 Name = TreeHelper.BuildElementName(Name, "langselect_txtBlock", Culture),
             };
 
