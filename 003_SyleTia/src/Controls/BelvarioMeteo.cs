@@ -163,10 +163,10 @@ namespace SyleTia.Controls
 			// The draw is skipped when the signature matches the last successful draw, so
 			// unchanged weather does not rebuild the view.
 			if (MeteoTimer == null) return;
-			MeteoTimer.Start();
 			string sig = BuildContentSignature();
 			if (_drawGuard.ShouldSkipDraw(sig, Name)) return;
 			await DrawMeteoAsync(sig);
+			if (!IsKilled) MeteoTimer?.Start();
 		}
 		private readonly Helper.DrawSignatureGuard _drawGuard = new Helper.DrawSignatureGuard("[METEO]");
 		private readonly Dictionary<string, Avalonia.Media.Imaging.Bitmap> _pictoCache = new Dictionary<string, Avalonia.Media.Imaging.Bitmap>();
