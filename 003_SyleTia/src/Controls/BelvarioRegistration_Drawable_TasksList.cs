@@ -483,7 +483,14 @@ namespace SyleTia.Controls
 
         private async void RefreshContentAsync(object sender, EventArgs evArgs)
         {
-            await RefreshBtns();
+            try
+            {
+                await RefreshBtns();
+            }
+            catch (Exception ex)
+            {
+                PlayerErrorHelper.SendError("BelvarioRegistration RefreshContentAsync", ex);
+            }
         }
 
         private bool ShouldHaveEidReader = SettingsHelper.AppSettings.IsEidRequired;
