@@ -336,10 +336,9 @@ namespace SyleTia.Controls.UI
                     _currentFrame = 0;
                 else
                 {
-                    // Without Loop, the index stays past the end, and the last frame is never
-                    // reached again. Returning here before touching the interval keeps
-                    // _currentFrame out of range. StartAnimation after this point would index past
-                    // _durations.
+                    // Without Loop, the index is held on the last frame, so Render and any later
+                    // StartAnimation stay within _frames and _durations.
+                    _currentFrame = _frames.Length - 1;
                     _frameTimer.Stop();
                     return;
                 }
@@ -413,6 +412,14 @@ namespace SyleTia.Controls.UI
                 _frameTimer.Tick -= OnFrameTick;
                 _frameTimer = null;
             }
+        }
+
+        protected override void OnAttachedToVisualTree(VisualTreeAttachmentEventArgs e)
+        {
+            base.OnAttachedToVisualTree(e);
+            // Frames released on a previous detach are loaded again from the current Source.
+            if (_loadCts == null && !string.IsNullOrEmpty(Source))
+                _ = LoadGifAsync(Source);
         }
 
         protected override void OnDetachedFromVisualTree(VisualTreeAttachmentEventArgs e)
