@@ -153,8 +153,13 @@ public class AutoAdjustFontSizeTextBlock : TextBlock
         try
         {
             string text = _rawText ?? Text ?? string.Empty;
-            // Empty text: nothing is rebuilt and the font size is left as it is.
-            if (string.IsNullOrEmpty(text)) return;
+            // Empty text: leftover inlines are removed, nothing else is rebuilt and the font size is left as it is.
+            if (string.IsNullOrEmpty(text))
+            {
+                if (Inlines.Count > 0)
+                    Inlines.Clear();
+                return;
+            }
 
             if (ToBold && text.Contains("<b>"))
             {
@@ -197,8 +202,9 @@ public class AutoAdjustFontSizeTextBlock : TextBlock
         var boldSpan = new Bold();
         boldSpan.Inlines.Add(new Run(bold));
 
-        // Text is cleared before the inlines are filled so that only the three runs are shown.
-        Text = string.Empty;
+        // Text is cleared before the inlines are filled so that only the three runs are shown. It
+        // is cleared to null, so that an empty Text set from outside is still a change.
+        Text = null;
         Inlines.Clear();
         Inlines.Add(new Run(before));
         Inlines.Add(boldSpan);
