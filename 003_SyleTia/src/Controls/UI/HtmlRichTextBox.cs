@@ -856,7 +856,7 @@ namespace SyleTia.Controls.UI
                                 container.Background = Brushes.White;
                                 // Images are capped at half the box height, using MaxHeight first
                                 // and then Height.
-                                if (rtb.MaxHeight > 0d)
+                                if (IsValidLimit(rtb.MaxHeight))
                                 {
                                     image.MaxHeight = rtb.MaxHeight * 0.5;
                                 }
