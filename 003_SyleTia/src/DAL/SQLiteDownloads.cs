@@ -238,7 +238,7 @@ public static class SQLiteDownloads
             const string sql = @"INSERT OR IGNORE INTO T_Download
                                        (Path,DateDownLoadStart,DateDownLoadFinish,Type_Files,Type,Statut,Info,Lenght,DateModif,LastSizeCheck)
                                        VALUES (@p,@d1,@d2,@tf,@t,@s,@i,@len,@dm,@ls);
-                                     SELECT last_insert_rowid();";
+                                     SELECT CASE WHEN changes() > 0 THEN last_insert_rowid() ELSE 0 END;";
             using var cmd = new SqliteCommand(sql, conn, tr);
             cmd.Parameters.AddWithValue("@p", item.SPath);
             cmd.Parameters.AddWithValue("@d1", item.DateDownLoadStart.ToString(DBdateformat));
@@ -251,7 +251,7 @@ public static class SQLiteDownloads
             cmd.Parameters.AddWithValue("@dm", item.DateModif.ToString(DBdateformat));
             cmd.Parameters.AddWithValue("@ls", item.LastSizeCheck.ToString(DBdateformat));
             var r = await cmd.ExecuteScalarAsync().ConfigureAwait(false);
-            // On a fresh connection, last_insert_rowid() is 0 when the insert was ignored. That is
+            // The scalar is 0 when the insert was ignored (changes() is 0). That is
             // what triggers the lookup below.
             var id64 = (long)(r ?? 0L);
 
