@@ -240,7 +240,13 @@ namespace SyleTia.UIReader
                         bool isUC = false;
                         if (div.InnerHtml.Contains("<" + createdTag))
                         {
-                            string htmlmodel = div.InnerHtml.Substring(div.InnerHtml.IndexOf("<" + createdTag), div.InnerHtml.IndexOf("</" + createdTag) - div.InnerHtml.IndexOf("<uc:"));
+                            int ucStart = div.InnerHtml.IndexOf("<" + createdTag, StringComparison.Ordinal);
+                            int ucEnd = div.InnerHtml.IndexOf("</" + createdTag, ucStart, StringComparison.Ordinal);
+                            if (ucEnd < 0)
+                            {
+                                ucEnd = div.InnerHtml.Length;
+                            }
+                            string htmlmodel = div.InnerHtml.Substring(ucStart, ucEnd - ucStart);
                             isUC = true;
 
                             Dictionary<string, string> dicParams = UsefullCommon.Read_InnerTag(htmlmodel);
