@@ -36,8 +36,10 @@ public partial class VideoPlayerControl : UserControl, IDisposable
     private bool _disposed;
 
 
-    // Volume value (0-100) that is restored when unmuting. -1 means not currently muted.
+    // Volume value (0-100) that is restored when unmuting. -1 means no volume to restore.
     private int _volumeBeforeMute = -1;
+    // True between Mute() and the paired Unmute().
+    private bool _muted;
     // Audio track id that is restored when unmuting. -1 means not currently muted.
     private int _audioTrackBeforeMute = -1;
 
@@ -240,6 +242,7 @@ public partial class VideoPlayerControl : UserControl, IDisposable
             return;
         }
         _volumeBeforeMute = _libMediaPlayer.Volume;
+        _muted = true;
         // Remember the current audio track too: it is deselected below.
         _audioTrackBeforeMute = _libMediaPlayer.AudioTrack;
         _libMediaPlayer.Mute = true;
@@ -260,8 +263,12 @@ public partial class VideoPlayerControl : UserControl, IDisposable
             return;
         }
         var trackOn = _audioTrackBeforeMute >= 0 && _libMediaPlayer.SetAudioTrack(_audioTrackBeforeMute);
-        _libMediaPlayer.Volume = _volumeBeforeMute;
+        if (_volumeBeforeMute >= 0)
+        {
+            _libMediaPlayer.Volume = _volumeBeforeMute;
+        }
         _libMediaPlayer.Mute = false;
+        _muted = false;
         PlayerErrorHelper.WriteLogInfo($"[MUTE-DIAG] VideoPlayerControl.Unmute — restoredTrack={_audioTrackBeforeMute} trackOn={trackOn} restoredVol={_volumeBeforeMute} volAfter={_libMediaPlayer.Volume}");
         _volumeBeforeMute = -1;
         _audioTrackBeforeMute = -1;
@@ -270,7 +277,7 @@ public partial class VideoPlayerControl : UserControl, IDisposable
     /// <summary>True when <see cref="Mute"/> has silenced the player without a paired Unmute.</summary>
     public bool IsMuted()
     {
-        return _volumeBeforeMute >= 0;
+        return _muted;
     }
 
     /// <summary>
