@@ -190,9 +190,9 @@ public class OnScreenKeyboard : Grid
         // Shift's state comes from KeyboardManager, since the key pressed here is Caps Lock. The
         // XOR has the same effect as in HandleShiftKeyPressed.
         _allLogicalKeys.OfType<CaseSensitiveKey>().ToList().ForEach(k => k.SelectedIndex = capsActive ^ shiftActive ? 1 : 0);
-        // Here the ShiftSensitiveKey index follows only Caps Lock's own state, whatever Shift's
-        // state is. So on FR, turning Caps Lock on shows the digits on the top row.
-        _allLogicalKeys.OfType<ShiftSensitiveKey>().ToList().ForEach(k => k.SelectedIndex = capsActive ? 1 : 0);
+        // On FR the ShiftSensitiveKey index follows only Caps Lock's own state, whatever Shift's
+        // state is, so turning Caps Lock on shows the digits on the top row. Other layouts follow Shift.
+        _allLogicalKeys.OfType<ShiftSensitiveKey>().ToList().ForEach(k => k.SelectedIndex = (KBCountry == "FR" ? capsActive : shiftActive) ? 1 : 0);
     }
 
     /// <summary>

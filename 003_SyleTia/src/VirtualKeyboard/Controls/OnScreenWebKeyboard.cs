@@ -185,10 +185,9 @@ public class OnScreenWebKeyboard : Grid
         var capsActive = capsKey.IsInEffect;
 
         _allLogicalKeys.OfType<CaseSensitiveKey>().ToList().ForEach(k => k.SelectedIndex = (capsActive ^ shiftActive) ? 1 : 0);
-        // After a Caps Lock press, symbol and number keys follow Caps Lock, not Shift. On the FR
-        // layout, Caps Lock on therefore types the digits of the top row. Whichever of Shift or
-        // Caps Lock was pressed last decides these keys.
-        _allLogicalKeys.OfType<ShiftSensitiveKey>().ToList().ForEach(k => k.SelectedIndex = capsActive ? 1 : 0);
+        // After a Caps Lock press on the FR layout, symbol and number keys follow Caps Lock, not
+        // Shift, so Caps Lock on types the digits of the top row. Other layouts follow Shift.
+        _allLogicalKeys.OfType<ShiftSensitiveKey>().ToList().ForEach(k => k.SelectedIndex = (KBCountry == "FR" ? capsActive : shiftActive) ? 1 : 0);
     }
 
     private void HandleNumLockKeyPressed(ModifierKeyBase numKey)
