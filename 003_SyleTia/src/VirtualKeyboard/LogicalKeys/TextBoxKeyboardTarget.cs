@@ -76,6 +76,16 @@ public class TextBoxKeyboardTarget : IKeyboardTarget
     {
         int ci = _textBox.CaretIndex;
         var current = _textBox.Text ?? string.Empty;
+        int selStart = _textBox.SelectionStart;
+        int selEnd = _textBox.SelectionEnd;
+        if (selStart != selEnd)
+        {
+            int begin = Math.Min(selStart, selEnd);
+            int len = Math.Abs(selEnd - selStart);
+            _textBox.Text = current.Remove(begin, len);
+            _textBox.CaretIndex = begin;
+            return;
+        }
         if (ci >= current.Length) return;  // fin du texte, rien à supprimer
         _textBox.Text = current.Remove(ci, 1);
         // The caret is set back to the same index because replacing Text moves it.
