@@ -4,6 +4,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 using Avalonia.Controls;
+using Avalonia.VisualTree;
 using SkiaSharp;
 
 namespace SyleTia.Tests;
@@ -106,5 +107,27 @@ public class RegistrationTests
 
         Assert.Contains(requests, r => r.Contains("/HandlerAudio.ashx?TextToSpeak=") && r.Contains("A001"));
         Assert.True(cached());
+    }
+
+    [Fact]
+    public async Task TouchingATaskWithAPromptTag_WithoutDataRequired_AsksForThatField()
+    {
+        // The task's infos carry one prompt tag, written without the optional data-Required attribute.
+        string infos = "<i class=\\\"prompttagcmd\\\" data-FieldName=\\\"AK_Email\\\" data-FieldLabel=\\\"Email\\\" data-Type=\\\"Email\\\" data-TypeInput=\\\"Textbox\\\"></i>";
+        await using var screen = await PlayerScreen.ShowAsync(
+            "<uc:widget id=\"inscription1\" type=\"inscriptionbasic\" allowselectionconfirmbox=\"IFNECESSARY\"></uc:widget>",
+            "LNG=FR&lstTaches=1",
+            (path, _) => (200, Encoding.UTF8.GetBytes(
+                path.Contains("/kiosk/checkHorraireSite/") ? "true"
+                : path.Contains("/kiosk/ListTache/") ? "[{\"IDTache\":1,\"IDFCompte\":1,\"Libelle\":\"Accueil\",\"Code_Tache\":\"A\",\"Infos\":\"" + infos + "\",\"Statut_Tache\":1,\"Type_Tache\":1}]"
+                : path.Contains("/kiosk/ListTypeTache2/") ? "[]"
+                : "null")));
+
+        var task = await screen.WaitForAsync(w => PlayerScreen.Find<Button>(w).FirstOrDefault(b => b.CommandParameter is DataRow row && row["IDTache"].ToString() == "1"));
+        await screen.TouchAsync(task);
+        var field = await screen.WaitForAsync(w => w.MainViewHost.BelvarioOverlay.ContenuAffiche?.GetVisualDescendants().OfType<TextBox>().FirstOrDefault(tb =>
+            tb.GetVisualAncestors().OfType<Control>().Any(c => c.Tag is LorsaRo.DTO.Inscription.PromptElm { FieldName: "AK_Email" })));
+
+        Assert.NotNull(field);
     }
 }
