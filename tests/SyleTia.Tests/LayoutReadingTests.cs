@@ -1,7 +1,9 @@
+using System.Globalization;
 using Avalonia.Controls;
 using Avalonia.LogicalTree;
 using LorsaRo.DTO.DigitalSignage;
 using SyleTia.Controls;
+using LorveRia.Widget;
 using SyleTia.UIReader;
 
 namespace SyleTia.Tests;
@@ -41,5 +43,21 @@ public class LayoutReadingTests
 
         Assert.Contains(controls, c => c is BelvarioHtmlElement);
         Assert.DoesNotContain(controls, c => c is BelvarioClock);
+    }
+
+    [Fact]
+    public async Task NewsTicker_ShowsTheDateOfAnItemDatedInTheFrenchSiteFormat()
+    {
+        using var server = new LoopbackServer((_, _) => (200, "<rss version=\"2.0\"><channel><title>Site</title><link>http://example.org/</link><description>d</description>"
+            + "<item><title>Travaux</title><description>rue des Lilas</description><pubDate>dim 19/11/2017 - 12:00</pubDate></item></channel></rss>"));
+        TestSetup.UseSettings(server.Root);
+        // As the text scroller asks it for its newssource.
+        var reader = new NewsReader { NewsSource = server.Root + "feed.rss", ScrollingDirection = "horizontal", FormatedNews = "{1} {4}", MaxNewsLoaded = 10 };
+
+        string text = await reader.LoadNewsTextAsync(server.Root, new CultureInfo("fr-FR"));
+
+        Assert.Contains("RSS Source", text);
+        // The item's own day (the site's local noon, read back in UTC), not today's date.
+        Assert.Matches(@"Travaux (18|19|20)/11/2017", text);
     }
 }
