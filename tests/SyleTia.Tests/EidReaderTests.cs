@@ -9,6 +9,8 @@ public class EidReaderTests
     private sealed class IdentityCard : ISmartCardChannel
     {
         public byte[] File;
+        /// <summary>As a real eID chip: a Le past the end of the file is answered 6C xx with the bytes left, no data.</summary>
+        public bool WrongLengthPastEnd;
         private bool _selected;
 
         public Task<ApduResponse> TransmitAsync(byte[] apdu, CancellationToken ct)
@@ -21,6 +23,8 @@ public class EidReaderTests
             int offset = (apdu[2] << 8) | apdu[3];
             if (apdu[1] != 0xB0 || !_selected || offset > File.Length)
                 return Task.FromResult(new ApduResponse(null, 0x6B, 0x00));
+            if (WrongLengthPastEnd && offset + apdu[4] > File.Length)
+                return Task.FromResult(new ApduResponse(null, 0x6C, (byte)(File.Length - offset)));
             var data = File.Skip(offset).Take(apdu[4]).ToArray();
             return Task.FromResult(new ApduResponse(data, 0x90, 0x00));
         }
@@ -44,5 +48,18 @@ public class EidReaderTests
         Assert.Equal("0AFF", identity.ChipNumber);
         Assert.Equal("15 JUIL 1985", identity.DateOfBirth);
         Assert.Equal("F", identity.Sex);
+    }
+
+    [Fact]
+    public async Task ReadIdentity_ReadsAShortIdentityFile_FromACardAnsweringWrongLength()
+    {
+        var file = Tlv(1, "592123456789").Concat(Tlv(6, "85071512345")).Concat(Tlv(7, "Dupont"))
+            .Concat(Tlv(8, "Marie")).Concat(Tlv(12, "15 JUIL 1985")).Concat(Tlv(13, "F")).ToArray();
+
+        var identity = await new EidReader().ReadIdentityAsync(new IdentityCard { File = file, WrongLengthPastEnd = true }, CancellationToken.None);
+
+        Assert.Equal("Dupont", identity?.Surname);
+        Assert.Equal("85071512345", identity?.NationalNumber);
+        Assert.Equal("F", identity?.Sex);
     }
 }
