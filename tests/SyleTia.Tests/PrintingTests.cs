@@ -20,7 +20,7 @@ public class PrintingTests
     }
 
     /// <summary>Prints <see cref="HalfBlackPng"/> (576 dots) to a loopback 80 mm TCP printer and returns the bytes it received.</summary>
-    private static async Task<byte[]> PrintHalfBlackPngOverTcpAsync(string dialect)
+    private static async Task<byte[]> PrintHalfBlackPngOverTcpAsync(string dialect, bool partialCut = true)
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
@@ -37,6 +37,7 @@ public class PrintingTests
             s.PrinterTransport = "Tcp";
             s.PrinterTarget = "127.0.0.1:" + port;
             s.PrinterPaperWidthMm = 80;
+            s.PrinterPartialCut = partialCut;
             if (dialect != null)
                 s.PrinterDialect = dialect;
         });
@@ -101,6 +102,14 @@ public class PrintingTests
         Assert.All(firstRow[(bytesPerRow / 2)..], b => Assert.Equal(0x00, b));
         Assert.True(IndexOf(bytes, new byte[] { 0x1B, 0x2A, 0x72, 0x42 }) > 0, "no ESC * r B (end of raster)");
         Assert.Equal(-1, IndexOf(bytes, new byte[] { 0x1D, 0x76, 0x30, 0x00 }));
+    }
+
+    [Fact]
+    public async Task StarPrntDialect_WithPartialCutOff_EndsWithAFullCutAfterFeed()
+    {
+        byte[] bytes = await PrintHalfBlackPngOverTcpAsync(dialect: "StarPrnt", partialCut: false);
+        // ESC d 2: feed to the cutter, then full cut (ESC d 3 would only cut partially).
+        Assert.Equal(new byte[] { 0x1B, 0x64, 0x02 }, bytes[^3..]);
     }
 
     [Fact]
