@@ -1,6 +1,6 @@
 // Stand-in for the data model of the Egelke.Eid.Client package (Belgian eID cards), which is not
 // served here: Identity, Address, Gender and Spec with only the members SyleTia reads
-// (EidCardData in BelvarioRegistration.6.cs), written from those uses. Their values come from the
+// (EidCardData in BelvarioRegistration.PrintAndIdentity.cs), written from those uses. Their values come from the
 // card description the stand-in reads (see CardDescription.cs).
 namespace Egelke.Eid.Client.Model
 {
