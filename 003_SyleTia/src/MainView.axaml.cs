@@ -597,7 +597,7 @@ namespace SyleTia
             // These two placeholder identities and an empty value all count as never configured.
             bool neverConfigured = string.IsNullOrWhiteSpace(immatDiag)
                 || immatDiag == "0000"
-                || immatDiag == "AK-$$-MB-00-00-00";
+                || immatDiag == WPFCommon.DemoImmat;
             SyleTia.Classes.Helper.PlayerErrorHelper.WriteLogInfo($"[ROT-DIAG] MainView #{_instanceId} OnLoaded boot — BUILD={WPFCommon.BuildVersion} HostWindow={(HostWindow == null ? "null(single-view)" : "MainWindow")} ImmatDevice='{immatDiag}' neverConfigured={neverConfigured}");
             TopLevel? adaptLayoutHost = TopLevel.GetTopLevel(this);
             if (adaptLayoutHost != null)
@@ -1667,7 +1667,7 @@ namespace SyleTia
                     string pairImmat = SyleTia.Classes.AppContextParams.DeviceIdentity;
                     // The placeholder identity is replaced by the formatted MAC address for the
                     // pairing message.
-                    if (SyleTia.Classes.AppContextParams.DeviceIdentity.Equals("AK-$$-MB-00-00-00"))
+                    if (SyleTia.Classes.AppContextParams.DeviceIdentity.Equals(WPFCommon.DemoImmat))
                     {
                         pairImmat = (SyleTia.Classes.Helper.PlayerAppHelper.GetMACAddress()).FormatMacAddress();
                     }

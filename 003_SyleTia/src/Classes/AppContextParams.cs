@@ -638,7 +638,7 @@ namespace SyleTia.Classes
             {
                 // This placeholder identity is never sent to the server; the method returns null
                 // for it.
-                if (immat != "AK-$$-MB-00-00-00")
+                if (immat != WPFCommon.DemoImmat)
                 {
                     PlayerErrorHelper.WriteLogInfo($"AppContextParams.GetDeviceBaseInfosAsync calling Inscription.GetDeviceInfo (baseUrl='{ServerRoot}' immat='{immat}')");
                     retour = await LorveRia.RestCaller.Inscription.GetDeviceInfo(ServerRoot, immat);

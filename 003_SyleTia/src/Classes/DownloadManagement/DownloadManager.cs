@@ -72,7 +72,7 @@ public static class DownloadManager
     private static async Task BufferNextScreens(int maxscreen = 15)
     {
         // This device identity is excluded from buffering.
-        if (SettingsHelper.AppSettings.ImmatDevice == "AK-$$-MB-00-00-00")
+        if (SettingsHelper.AppSettings.ImmatDevice == WPFCommon.DemoImmat)
         {
             return;
         }

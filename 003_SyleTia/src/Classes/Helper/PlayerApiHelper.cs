@@ -198,7 +198,7 @@ namespace SyleTia.Classes.Helper
 
                 // A placeholder, blank or shorter-than-6 registration skips the sync entirely, so
                 // settings are never overwritten for an unregistered device.
-                if ("AK-$$-MB-00-00-00" == param || string.IsNullOrWhiteSpace(param) || param.Length < 6)
+                if (WPFCommon.DemoImmat == param || string.IsNullOrWhiteSpace(param) || param.Length < 6)
                 {
                     return;
                 }

@@ -27,7 +27,7 @@ namespace SyleTia.Classes.Helper
 					string.IsNullOrWhiteSpace(AppContextParams.DeviceIdentity) ||
 					string.IsNullOrWhiteSpace(AppContextParams.BelvarioPlayerScreenShotFolder) ||
 					AppContextParams.IDCompte <= 0 ||
-					AppContextParams.DeviceIdentity == "AK-$$-MB-00-00-00" ||
+					AppContextParams.DeviceIdentity == WPFCommon.DemoImmat ||
 					AppContextParams.DeviceIdentity == "0000")
 				{
 					PlayerErrorHelper.WriteLogInfo($"AutoScreenShotManager not needed: {DateTime.UtcNow:O}");

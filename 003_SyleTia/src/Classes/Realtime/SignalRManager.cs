@@ -456,7 +456,7 @@ namespace SyleTia.Classes.Realtime
                         if (dMessage.Value.MessageTitle.Equals("RELOAD") ||
                            (!string.IsNullOrWhiteSpace(strCheckUIPath) && dMessage.Value.MessageTitle.Equals("RELOADBYUI") && 
                            dMessage.Value.MessageTexte.Equals(strCheckUIPath, StringComparison.InvariantCultureIgnoreCase)) || 
-                           (!AppContextParams.DeviceIdentity.Equals("AK-$$-MB-00-00-00") ? dMessage.Value.MessageTitle.Equals("RELOADBYMACID") && dMessage.Value.MessageTexte.Equals(AppContextParams.DeviceIdentity, StringComparison.InvariantCultureIgnoreCase) : false))
+                           (!AppContextParams.DeviceIdentity.Equals(WPFCommon.DemoImmat) ? dMessage.Value.MessageTitle.Equals("RELOADBYMACID") && dMessage.Value.MessageTexte.Equals(AppContextParams.DeviceIdentity, StringComparison.InvariantCultureIgnoreCase) : false))
                         {                                                       
                             await Dispatcher.UIThread.InvokeAsync(async () => await mWind.ReloadScreen()).ConfigureAwait(false);
                         }
