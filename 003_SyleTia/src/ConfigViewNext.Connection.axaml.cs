@@ -352,7 +352,7 @@ namespace SyleTia
                      ? rootValue
                      : rootValue + "/";
 
-                string paramstr = string.Format("httphandlers/handlerupdate.ashx?Query=DoDeviceAssociation&deviceImmat={0}&deviceCode={1}",
+                string paramstr = string.Format(WPFCommon.GetRegisterDevice,
                     immat.StrUrlEncode(),
                     InputCodePlayer.Text.StrUrlEncode());
                 string fullUri = srv + paramstr;

@@ -830,7 +830,7 @@ namespace SyleTia
                             GridOverPicto.Children.Add(FaWarningBan);
                         }
                     }
-                    FaWarningInfo.ZIndex = 9999999;
+                    FaWarningInfo.ZIndex = WPFCommon.MaxZindex;
                     if (FaWarningInfo != null && !GridOverPicto.ContainsExt(FaWarningInfo))
                     {
                         GridOverPicto.Children.Add(FaWarningInfo);

@@ -490,11 +490,11 @@ namespace SyleTia.Classes
         public bool CommonPreInit()
         {
             var logRoot = DataPathProviderManager.Current.GetLogFolderRoot(AppContextParams.BelvarioPlayerDataFolder);
-            var logTarget = Path.Combine(logRoot ?? string.Empty, "Logs", "BelvarioPlayerNextLog.log");
+            var logTarget = Path.Combine(logRoot ?? string.Empty, "Logs", WPFCommon.BelvarioPlayerLogFile);
             try
             {
                 // A-AVA-157 : appel DIRECT (pas via Task.Run fire-and-forget).
-                TracerLog.IntializeLog4net(logRoot, "BelvarioPlayerNextLog.log");
+                TracerLog.IntializeLog4net(logRoot, WPFCommon.BelvarioPlayerLogFile);
             }
             catch (Exception initEx)
             {

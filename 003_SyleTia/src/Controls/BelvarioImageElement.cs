@@ -122,7 +122,7 @@ public class BelvarioImageElement : BelvarioScrollableElement, IDisposable
     protected override void Initialize()
     {
         base.Initialize();
-        var image = new Image {Name = TreeHelper.BuildElementName(Name, "iz_image_"), VerticalAlignment = VerticalAlignment.Top, Width = ScrollableElementCanvas.Width, Stretch = Stretch.Fill};
+        var image = new Image {Name = TreeHelper.BuildElementName(Name, WPFCommon.Image_Prefix_name), VerticalAlignment = VerticalAlignment.Top, Width = ScrollableElementCanvas.Width, Stretch = Stretch.Fill};
 
         MyImage = image;
         if (ScrollableElementCanvas.Height > 0) MyImage.Height = ScrollableElementCanvas.Height;

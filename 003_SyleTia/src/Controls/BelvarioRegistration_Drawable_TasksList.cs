@@ -201,7 +201,7 @@ namespace SyleTia.Controls
                     // the popup.
                     _spBackgroundPopup.Background = new SolidColorBrush(Color.FromArgb(77, 255, 255, 255), 1);
                     // The very high ZIndex keeps the overlay above every button on the canvas.
-                    _spBackgroundPopup.ZIndex = 9999999;
+                    _spBackgroundPopup.ZIndex = WPFCommon.MaxZindex;
                 }
 
                 return _spBackgroundPopup;
@@ -255,7 +255,7 @@ namespace SyleTia.Controls
                         Height = sizefWR,
                         IsVisible = true,
                         IsSpinning = true,
-                        ZIndex = 9999999
+                        ZIndex = WPFCommon.MaxZindex
                     };
                     // The spinner sits one icon size (26 pixels) in from the top-left corner of
                     // the canvas.

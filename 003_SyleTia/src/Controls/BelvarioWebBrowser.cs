@@ -1453,21 +1453,21 @@ namespace SyleTia.Controls
             var buttonHeight = (int)(HeightPnlAdress * .9);
             var buttonWidth = (int)(btnwidth / 4);
             // GO — orange
-            GetBrowserNav("_GO__webbrowser_", GetIconImage("fa-playCircle", Brushes.White),
+            GetBrowserNav(WPFCommon.GO__webbrow_, GetIconImage("fa-playCircle", Brushes.White),
                 out btnGO, buttonWidth, buttonHeight,
                 Brushes.DarkOrange, Brushes.White,
                 SyleTia.Resources.Resources.BrowserBtnGo);
             _pnladressandbuttons.Children.Add(btnGO);
 
             // Home — vert
-            GetBrowserNav("_Home__webbrowser_", GetIconImage("Home", Brushes.White),
+            GetBrowserNav(WPFCommon.Home__webbrow_, GetIconImage("Home", Brushes.White),
                 out btnHome, buttonWidth, buttonHeight,
                 Brushes.Green, Brushes.White,
                 SyleTia.Resources.Resources.BrowserBtnHome);
             _pnladressandbuttons.Children.Add(btnHome);
 
             // Back — rouge foncé
-            GetBrowserNav("_Back__webbrowser_", GetIconImage("LongArrowLeft", Brushes.White),
+            GetBrowserNav(WPFCommon.Back__webbrow_, GetIconImage("LongArrowLeft", Brushes.White),
                 out btnBack, buttonWidth, buttonHeight,
                 Brushes.DarkRed, Brushes.White,
                 SyleTia.Resources.Resources.BrowserBtnBack);
@@ -1477,7 +1477,7 @@ namespace SyleTia.Controls
             _pnladressandbuttons.Children.Add(btnBack);
 
             // Keyboard — noir (clavier natif ou FloatingTouchScreenKeyboard)
-            GetBrowserNav("_KeyBoard__webbrowser_", GetIconImage("Keyboard", Brushes.White),
+            GetBrowserNav(WPFCommon.KeyBoard__webbrow_, GetIconImage("Keyboard", Brushes.White),
                 out btnKeyBoard, buttonWidth, buttonHeight,
                 Brushes.Black, Brushes.White,
                 SyleTia.Resources.Resources.BrowserBtnKeyboard);
@@ -1949,12 +1949,12 @@ namespace SyleTia.Controls
             string nom = (sender as Avalonia.Controls.Button)?.Name ?? string.Empty;
             // The names come from BuildElementName with these markers, so a substring test
             // identifies each button.
-            if (nom.Contains("_GO__webbrowser_"))
+            if (nom.Contains(WPFCommon.GO__webbrow_))
             {
                 Goto();
                 return;
             }
-            if (nom.Contains("_Back__webbrowser_"))
+            if (nom.Contains(WPFCommon.Back__webbrow_))
             {
                 if (_webBro?.InnerWebView?.CanGoBack ?? false)
                 {
@@ -1962,12 +1962,12 @@ namespace SyleTia.Controls
                 }
                 return;
             }
-            if (nom.Contains("_Home__webbrowser_"))
+            if (nom.Contains(WPFCommon.Home__webbrow_))
             {
                 _webBro?.NavigateAsync(Url);
                 return;
             }
-            if (nom.Contains("_KeyBoard__webbrowser_"))
+            if (nom.Contains(WPFCommon.KeyBoard__webbrow_))
             {
                 // When a native keyboard exists, the button toggles it. Focusing the inner text
                 // box first gives the IME a target, and Show is posted so it runs after the focus

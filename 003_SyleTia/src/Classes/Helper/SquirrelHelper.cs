@@ -172,7 +172,7 @@ namespace SyleTia.Classes.Helper
             {
                 TracerLog.IntializeLog4net(
                     DataPathProviderManager.Current.GetLogFolderRoot(AppContextParams.BelvarioPlayerDataFolder),
-                    "BelvarioPlayerNextLog.log");
+                    WPFCommon.BelvarioPlayerLogFile);
             }
             catch
             {
