@@ -76,14 +76,10 @@ public class TextBoxKeyboardTarget : IKeyboardTarget
     {
         int ci = _textBox.CaretIndex;
         var current = _textBox.Text ?? string.Empty;
-        int selStart = _textBox.SelectionStart;
-        int selEnd = _textBox.SelectionEnd;
-        if (selStart != selEnd)
+        // A selection is removed as Backspace removes it.
+        if (_textBox.SelectionStart != _textBox.SelectionEnd)
         {
-            int begin = Math.Min(selStart, selEnd);
-            int len = Math.Abs(selEnd - selStart);
-            _textBox.Text = current.Remove(begin, len);
-            _textBox.CaretIndex = begin;
+            Backspace();
             return;
         }
         if (ci >= current.Length) return;  // fin du texte, rien à supprimer
