@@ -273,16 +273,7 @@ namespace SyleTia.Controls
                     var colb = LorveRia.Controller.ColorController.ChangeColorBrightness(tempclr, 0.5F);
                     var colb2 = LorveRia.Controller.ColorController.ChangeColorBrightness(tempclr, -0.5F);
                     btnBorder.BorderBrush = new SolidColorBrush(colb2.ToMediaColor(), 1);
-                    btnBorder.Background = new LinearGradientBrush
-                    {
-                        StartPoint = new RelativePoint(0, 0, RelativeUnit.Relative),
-                        EndPoint = new RelativePoint(0, 1, RelativeUnit.Relative),
-                        GradientStops = new GradientStops
-                        {
-                            new GradientStop(tempclr.ToMediaColor(), 0),
-                            new GradientStop(colb.ToMediaColor(), 1),
-                        },
-                    };
+                    btnBorder.Background = BuildButtonGradient(tempclr, colb);
                 }
                 catch (Exception ex)
                 {

@@ -298,15 +298,17 @@ public partial class BelvarioRegistration : BelvarioScrollableElement, IDisposab
     }
 
     //Mise en forme des styles et couleur
-    private LinearGradientBrush BuildButtonGradient()
+    private LinearGradientBrush BuildButtonGradient() => BuildButtonGradient(ButtonStyleColor, ButtonTacheLighterColor);
+
+    private LinearGradientBrush BuildButtonGradient(System.Drawing.Color top, System.Drawing.Color bottom)
     {
         var brush = new LinearGradientBrush
         {
             StartPoint = new RelativePoint(0, 0, RelativeUnit.Relative),
             EndPoint = new RelativePoint(0, 1, RelativeUnit.Relative)
         };
-        brush.GradientStops.Add(new GradientStop(ButtonStyleColor.ToMediaColor(), 0));
-        brush.GradientStops.Add(new GradientStop(ButtonTacheLighterColor.ToMediaColor(), 1));
+        brush.GradientStops.Add(new GradientStop(top.ToMediaColor(), 0));
+        brush.GradientStops.Add(new GradientStop(bottom.ToMediaColor(), 1));
         return brush;
     }
 
