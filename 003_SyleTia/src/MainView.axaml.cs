@@ -568,6 +568,12 @@ namespace SyleTia
             OnPlatformKeyDown = HandlePlatformKeyDown;
             PlayerErrorHelper.WriteLogInfo("[AdminLongPress] hooks plateforme (ré-)armés sur AttachedToVisualTree");
             SubscribeAppActivation();
+            // Le tick du buffer, retiré par OnDetached, est remis ; OnLoaded relance le timer.
+            if (_dispatcherTimerBufferScreen != null)
+            {
+                _dispatcherTimerBufferScreen.Tick -= DispatcherTimerBufferScreen_Tick;
+                _dispatcherTimerBufferScreen.Tick += DispatcherTimerBufferScreen_Tick;
+            }
             // Ré-arme le polling si l'instance a été ré-attachée après un arrêt.
             if (_dtCheckNextScreen != null)
             {

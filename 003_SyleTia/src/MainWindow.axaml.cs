@@ -564,8 +564,9 @@ namespace SyleTia
             Width = Math.Max(Math.Round(sw / 2), MinWidth);
             Height = Math.Max(Math.Round(sh / 2), MinHeight);
 
-            // If the window is not in the normal state, reset it to normal before applying the targetstyle setting
-            if (WindowState != WindowState.Normal)
+            // If the window is not in the normal state, or a bordered window is asked for, restore the
+            // border and reset it to normal before applying the targetstyle setting
+            if (WindowState != WindowState.Normal || targetstyle.Equals("SingleBorderWindow"))
             {
                 BorderThickness = new(3);
                 ExtendClientAreaTitleBarHeightHint = 10.0;

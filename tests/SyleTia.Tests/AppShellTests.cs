@@ -49,6 +49,25 @@ public class AppShellTests
     }
 
     [Fact]
+    public async Task WindowCommands_BorderedAfterBorderless_GetsItsBorderBack()
+    {
+        TestSetup.UseSettings("http://127.0.0.1:1/");
+
+        var border = await TestSetup.OnUi(() =>
+        {
+            var window = new MainWindow();
+            window.Show();
+            window.WindowScreen("None");
+            window.WindowScreen("SingleBorderWindow");
+            var thickness = window.BorderThickness;
+            window.Close();
+            return thickness;
+        });
+
+        Assert.Equal(new Avalonia.Thickness(3), border);
+    }
+
+    [Fact]
     public async Task JsonTrad_SavesAnEditedLabel_AndReloadsTheFile()
     {
         TestSetup.UseSettings("http://127.0.0.1:1/");

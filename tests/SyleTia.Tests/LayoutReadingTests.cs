@@ -10,14 +10,14 @@ namespace SyleTia.Tests;
 
 public class LayoutReadingTests
 {
-    private static Task<List<Control>> Read(string widgetType)
+    private static Task<List<Control>> Read(string widgetType, string zoneStyle = "")
     {
         TestSetup.UseSettings("http://127.0.0.1:1/");
         var content = new ContentToDisplay
         {
             Properties = "InterfaceName=test&LNG=fr",
             Content = "<html><body style=\"width:1280px;height:720px;background-color:#ffffff;\"><div id=\"mainpubliccontent\">"
-                + "<div id=\"zone1\" style=\"position:absolute;left:10px;top:10px;width:200px;height:200px;\">"
+                + $"<div id=\"zone1\" style=\"position:absolute;left:10px;top:10px;width:200px;height:200px;{zoneStyle}\">"
                 + $"<uc:widget id=\"c1\" type=\"{widgetType}\" isanalog=\"true\" textfontsize=\"20\">Horoscope du jour</uc:widget></div>"
                 + "</div></body></html>",
         };
@@ -43,6 +43,16 @@ public class LayoutReadingTests
 
         Assert.Contains(controls, c => c is BelvarioHtmlElement);
         Assert.DoesNotContain(controls, c => c is BelvarioClock);
+    }
+
+    [Fact]
+    public async Task ZoneWithAutoZIndexAndAShadowOfThreeLengths_IsBuiltWithItsShadow()
+    {
+        var controls = await Read("clock", "z-index:auto;box-shadow:2px 3px 4px #000000;");
+
+        var clock = Assert.Single(controls.OfType<BelvarioClock>());
+        double? blur = await TestSetup.OnUi(() => (clock.ScrollableElement_MBBorder.Effect as Avalonia.Media.DropShadowDirectionEffect)?.BlurRadius);
+        Assert.Equal(4, blur);
     }
 
     [Fact]

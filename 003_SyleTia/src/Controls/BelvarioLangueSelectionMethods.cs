@@ -44,9 +44,9 @@ internal partial class BelvarioLangueSelection : BelvarioScrollableElement
         }
         catch (OperationCanceledException)
         {
-            // The field check keeps a failure from creating a timer through the property getter
-            // after OnKill has nulled it, so a failed first load does not start retrying.
-            if (_timerRetryLoadLNG != null)
+            // The kill check keeps a failure from creating a timer through the property getter
+            // after OnKill has nulled it; a failed first load creates it and starts retrying.
+            if (!IsKilled)
             {
                 TimerRetryLoadLNG.IsEnabled = true;
                 TimerRetryLoadLNG.Start();
@@ -54,7 +54,7 @@ internal partial class BelvarioLangueSelection : BelvarioScrollableElement
         }
         catch (Exception e)
         {
-            if (_timerRetryLoadLNG != null)
+            if (!IsKilled)
             {
                 TimerRetryLoadLNG.IsEnabled = true;
                 TimerRetryLoadLNG.Start();

@@ -87,13 +87,12 @@ namespace SyleTia.Controls
                         _cssfontsize = attssize;
                     }
                 }
-                // Unlike the colour and family getters, this line dereferences the main view
-                // without a null check. It throws if no main view or current screen exists when no
-                // size was given.
+                // Like the colour and family getters, a missing main view or current screen falls
+                // back, here to the element's own font size.
                 if (!_cssfontsize.HasValue)
                 {
                     MainView? tvb = GetDisplayWindow();
-                    _cssfontsize = tvb.BelvaLorCurrentScreen.SVContent.FontSize;
+                    _cssfontsize = tvb?.BelvaLorCurrentScreen?.SVContent?.FontSize ?? FontSize;
                 }
                 return _cssfontsize.Value;
             }
@@ -558,8 +557,8 @@ namespace SyleTia.Controls
                     effect = new DropShadowDirectionEffect();
 
                     // Only tokens ending in "px" are counted as lengths. All four values stay 0
-                    // unless at least four such tokens exist, e.g. "2px 3px 4px 1px #000" gives
-                    // offsets 2 and 3, blur 4 and depth 1.
+                    // unless at least three such tokens exist, e.g. "2px 3px 4px 1px #000" gives
+                    // offsets 2 and 3, blur 4 and depth 1; without a fourth the depth stays 0.
                     string[] tabval = boxshadowvalues.Split(" ", StringSplitOptions.RemoveEmptyEntries);
                     List<string> tabpx = new List<string>();
 
@@ -575,12 +574,13 @@ namespace SyleTia.Controls
                     double offsety = 0;
                     double blurradius = 0;
                     double shadowdepht = 0;
-                    if (tbpx.Count() > 3)
+                    if (tbpx.Count() > 2)
                     {
                         offsetx = tbpx[0].StrToDouble();
                         offsety = tbpx[1].StrToDouble();
                         blurradius = tbpx[2].StrToDouble();
-                        shadowdepht = tbpx[3].StrToDouble();
+                        if (tbpx.Count() > 3)
+                            shadowdepht = tbpx[3].StrToDouble();
                     }
                     // The colour is whatever remains after the parsed lengths are removed. Removal
                     // uses each number's default ToString, so "2.0px" becomes "2px" and does not
@@ -604,7 +604,7 @@ namespace SyleTia.Controls
                     }
 
                     // This counts all tokens, not only px tokens. With four or more tokens and
-                    // fewer than four px values, every number is 0 and the effect is dropped.
+                    // fewer than three px values, every number is 0 and the effect is dropped.
                     if (tabval.Length >= 4)
                     {
                         if (offsetx == 0.0D && offsety == 0.0D && blurradius == 0.0D && shadowdepht == 0.0D)
@@ -748,11 +748,11 @@ namespace SyleTia.Controls
 
             this.VerticalScrollBarVisibility = ScrollBarVisibility.Disabled;
 
-            if (WPFStaticTools.DicEntryExistsAndNotEmpty(ScrollableElement_canvas_style, "z-index"))
+            // A value that is not a whole number, e.g. "auto", leaves the default z-index.
+            if (WPFStaticTools.DicEntryExistsAndNotEmpty(ScrollableElement_canvas_style, "z-index")
+                && int.TryParse(ScrollableElement_canvas_style["z-index"], out int zIndex))
             {
-                // int.Parse throws on values that are not whole numbers, e.g. "auto". Such a throw
-                // is not caught and stops construction.
-                ScrollableElement_MBBorder.ZIndex = int.Parse(ScrollableElement_canvas_style["z-index"]);
+                ScrollableElement_MBBorder.ZIndex = zIndex;
             }
 
             // Size and position must come before the shadow, and the shadow before the background,

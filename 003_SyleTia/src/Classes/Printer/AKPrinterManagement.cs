@@ -178,8 +178,8 @@ public static class AKPrinterManagement
             return PrinterStatus.Unknown;
         }
         var messagePrinter = GetDefaultPrinter();
-        // Backslashes are doubled before the name is passed to OpenPrinter.
-        var printerLocalName = messagePrinter.Replace("\\", "\\\\");
+        // The name is passed to OpenPrinter as the spooler gave it, backslashes included.
+        var printerLocalName = messagePrinter;
         try
         {
             if (printerLocalName.Equals(NoPrinter))
